@@ -1,0 +1,6 @@
+namespace MauiAppOnlineBooking
+{
+    public class Resource : global::_Microsoft.Android.Resource.Designer.ResourceConstant
+    {
+    }
+}
