@@ -2,7 +2,6 @@ using Master.Functions;
 using Master.Api;
 using MauiAppOnlineBooking.Views.INSystem;
 using MauiAppOnlineBooking.Views.GCSystem;
-using MauiAppOnlineBooking.Views.Components;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Graphics;
 using Newtonsoft.Json;

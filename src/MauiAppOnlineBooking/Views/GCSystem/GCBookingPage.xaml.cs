@@ -300,7 +300,7 @@ public partial class GCBookingPage : ContentPage
         }
     }
 
-    public async Task<string> WSDayType(DateTime date)
+    public async Task<string> WSDayType(DateTime? date)
     {
         try
         {
@@ -418,7 +418,7 @@ public partial class GCBookingPage : ContentPage
         }
     }
 
-    public async Task<List<ws_info_price>> WSInfoPricePromotion(string cbcode, DateTime date)
+    public async Task<List<ws_info_price>> WSInfoPricePromotion(string cbcode, DateTime? date)
     {
         try
         {
@@ -434,7 +434,7 @@ public partial class GCBookingPage : ContentPage
         }
     }
 
-    public async Task<List<ws_info_price>> WSInfoPriceRegular(string cbcode, DateTime date)
+    public async Task<List<ws_info_price>> WSInfoPriceRegular(string cbcode, DateTime? date)
     {
         try
         {
@@ -550,10 +550,10 @@ public partial class GCBookingPage : ContentPage
     private short AddPriceRow(Grid Grid_Price, Label Label_Time, ws_info_price info, int column, short row, bool showHead, string headText, bool headTimeWithRow)
     {
         Grid StackLayout_Head = new Grid();
-        StackLayout_Head.RowDefinitions.Add(row: new RowDefinition { });
-        StackLayout_Head.RowDefinitions.Add(row: new RowDefinition { });
-        StackLayout_Head.ColumnDefinitions.Add(column: new ColumnDefinition { });
-        StackLayout_Head.ColumnDefinitions.Add(column: new ColumnDefinition { });
+        StackLayout_Head.RowDefinitions.Add(new RowDefinition { });
+        StackLayout_Head.RowDefinitions.Add(new RowDefinition { });
+        StackLayout_Head.ColumnDefinitions.Add(new ColumnDefinition { });
+        StackLayout_Head.ColumnDefinitions.Add(new ColumnDefinition { });
 
         var StackLayout_Details = StackLayout_Head;
 

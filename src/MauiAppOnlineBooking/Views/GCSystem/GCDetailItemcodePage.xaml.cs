@@ -216,8 +216,8 @@ public partial class GCDetailItemcodePage : ContentPage
         short i = 0;
         short index = 0;
         string temp_teetime = "";
-        Double sum = 0;
-        Double sum_price = 0;
+        decimal sum = 0;
+        decimal sum_price = 0;
 
         if (list_ws_book_detail != null)
         {

@@ -320,7 +320,7 @@ public partial class GCMoveTeetimePage : ContentPage
     /// <summary>
     /// Returns the day type for the date, or an empty string if the request or parsing fails.
     /// </summary>
-    public async Task<string> WSDayType(DateTime date)
+    public async Task<string> WSDayType(DateTime? date)
     {
         try
         {
@@ -673,7 +673,7 @@ public partial class GCMoveTeetimePage : ContentPage
     /// Returns the promotion prices for the date, or null if the request or parsing fails.
     /// LoadPrice then skips column 1.
     /// </summary>
-    public async Task<List<ws_info_price>> WSInfoPricePromotion(string cbcode, DateTime date)
+    public async Task<List<ws_info_price>> WSInfoPricePromotion(string cbcode, DateTime? date)
     {
         try
         {
@@ -690,7 +690,7 @@ public partial class GCMoveTeetimePage : ContentPage
     /// Returns the regular prices for the date, or null on any failure. Null skips the regular loop
     /// and leaves the flag at 1.
     /// </summary>
-    public async Task<List<ws_info_price>> WSInfoPriceRegular(string cbcode, DateTime date)
+    public async Task<List<ws_info_price>> WSInfoPriceRegular(string cbcode, DateTime? date)
     {
         try
         {

@@ -1,5 +1,4 @@
-using MauiAppOnlineBooking.Master.Functions;
-using MauiAppOnlineBooking.Models;
+using Master.Functions;
 using System.Net.Http.Json;
 using System.Text.Json;
 

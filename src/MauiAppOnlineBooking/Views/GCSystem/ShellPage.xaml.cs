@@ -1,7 +1,6 @@
 using MauiAppOnlineBooking.Interfaces;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Shapes;
-using MauiAppOnlineBooking.Models;
 
 namespace MauiAppOnlineBooking.Views.GCSystem
 {

@@ -1,7 +1,6 @@
 using Master.Functions;
 using Master.Api;
 using MauiAppOnlineBooking.Interfaces;
-using MauiAppOnlineBooking.Languages;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Layouts;
 using Newtonsoft.Json;

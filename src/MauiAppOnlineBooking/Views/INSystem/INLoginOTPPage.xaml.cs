@@ -1,14 +1,9 @@
 using MauiAppOnlineBooking.Interfaces;
-using MauiAppOnlineBooking.Languages;
 using Master.Api;
 using Master.Functions;
 using MauiAppOnlineBooking.Views.Addition;
+using MauiAppOnlineBooking.Views.GCSystem;
 using MauiAppOnlineBooking.ViewModels;
-using MauiAppOnlineBooking.ViewModels.API;
-using MauiAppOnlineBooking.ViewModels.Fixtures;
-using MauiAppOnlineBooking.ViewModels.INSystem;
-using MauiAppOnlineBooking.ViewModels.GCSystem;
-using MauiAppOnlineBooking.ViewModels.Interfaces;
 
 using Newtonsoft.Json;
 using System.Text;
