@@ -1,0 +1,345 @@
+// Stand-in for the phone: the host. It starts the real app headless (MauiProgram.CreateMauiApp() on
+// its own UI thread, the window through IApplication.CreateWindow, as Android does), shows alerts,
+// and takes input. The tests use it directly; Program.cs wraps it in a console loop.
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Globalization;
+using CommunityToolkit.Maui.Views;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Internals;
+using Microsoft.Maui.Dispatching;
+
+namespace Phone;
+
+/// <summary>An alert, action sheet or prompt waiting for an answer.</summary>
+public sealed class Alert
+{
+    public required string Kind { get; init; }     // "alert", "action sheet" or "prompt"
+    public string? Title { get; init; }
+    public string? Message { get; init; }
+    public required IReadOnlyList<string> Buttons { get; init; }
+    internal Action<string> Complete { get; init; } = _ => { };
+}
+
+public sealed partial class Host : IDisposable
+{
+    static Host? current;
+    readonly UiLoop loop = new();
+    readonly List<Alert> alerts = new();
+    readonly List<string> opened = new();
+    readonly List<Exception> errors = new();
+    readonly TaskCompletionSource exited = new(TaskCreationOptions.RunContinuationsAsynchronously);
+    IMauiContext context = null!;
+    Window window = null!;
+    bool stopped;
+
+    Host(string dataFolder, TextWriter log)
+    {
+        DataFolder = dataFolder;
+        Log = log;
+        loop.Crash += e =>
+        {
+            lock (errors) errors.Add(e);
+            Log.WriteLine("[crash] " + e);
+        };
+        loop.Ended += () => exited.TrySetResult();
+    }
+
+    /// <summary>Where the phone prints what it opens, alerts as they come, and crashes.</summary>
+    public TextWriter Log { get; set; }
+    public string DataFolder { get; }
+    /// <summary>True once the app quit itself (Application.Quit) or the host was stopped.</summary>
+    public bool Ended => loop.HasEnded;
+    /// <summary>Completes when the app has ended.</summary>
+    public Task Exited => exited.Task;
+    /// <summary>Everything the app opened: "[browser] URL", "[dialer] NUMBER", "[email] ...".</summary>
+    public IReadOnlyList<string> Opened { get { lock (opened) return opened.ToList(); } }
+    /// <summary>The last URL the app opened in the browser, or null.</summary>
+    public string? LastUrl => Opened.LastOrDefault(o => o.StartsWith("[browser] "))?["[browser] ".Length..];
+    /// <summary>Exceptions that reached the UI loop (a real phone would have crashed).</summary>
+    public IReadOnlyList<Exception> Errors { get { lock (errors) return errors.ToList(); } }
+    /// <summary>The alert on screen (the oldest one pending), or null.</summary>
+    public Alert? CurrentAlert { get { lock (alerts) return alerts.FirstOrDefault(); } }
+    public Window Window => window;
+
+    /// <summary>
+    /// Boots the app as headless-maui.md describes and waits until it is idle. One host per process
+    /// at a time (Essentials and the dispatcher are process-wide); Stop it before starting another.
+    /// </summary>
+    public static Host Start(string dataFolder, TextWriter? log = null)
+    {
+        if (current is { Ended: true }) current.Stop(); // the app quit itself
+        if (current is { stopped: false }) throw new InvalidOperationException("A phone host is already running; Stop it first.");
+        var host = current = new Host(Path.GetFullPath(dataFolder), log ?? Console.Out);
+        try
+        {
+            host.loop.Invoke(host.Boot);
+            host.Settle(0);
+        }
+        catch
+        {
+            host.Stop();
+            throw;
+        }
+        return host;
+    }
+
+    void Boot()
+    {
+        // 1. Before any BindableObject exists: they capture the dispatcher of their thread.
+        DispatcherProvider.SetCurrent(new LoopDispatcherProvider(loop, new LoopDispatcher(loop)));
+        // 2. Device services into the Essentials statics.
+        DeviceServices.Install(DataFolder, typeof(MauiAppOnlineBooking.MauiProgram).Assembly, Record);
+        // 3. The app's own start, on this thread (its Build() ties MainThread to it).
+        var mauiApp = MauiAppOnlineBooking.MauiProgram.CreateMauiApp();
+        context = new MauiContext(new DialogServices(mauiApp.Services, new()
+        {
+            [(typeof(Func<Page, AlertArguments, Task<bool>>), "Microsoft.Maui.Controls.DisplayAlert")] =
+                new Func<Page, AlertArguments, Task<bool>>((_, a) => ShowAlert(a)),
+            [(typeof(Func<Page, ActionSheetArguments, Task<string>>), "Microsoft.Maui.Controls.DisplayActionSheet")] =
+                new Func<Page, ActionSheetArguments, Task<string>>((_, a) => ShowActionSheet(a)),
+            [(typeof(Func<Page, PromptArguments, Task<string>>), "Microsoft.Maui.Controls.DisplayPrompt")] =
+                new Func<Page, PromptArguments, Task<string>>((_, a) => ShowPrompt(a)),
+        }));
+        var app = (Application)mauiApp.Services.GetRequiredService<IApplication>(); // App() runs here
+        app.Handler = new StubHandler(context, command =>
+        {
+            if (command == "Terminate") // Application.Quit()
+            {
+                Log.WriteLine("[phone] the app quit");
+                loop.End();
+            }
+        });
+        window = (Window)((IApplication)app).CreateWindow(new ActivationState(context));
+        window.Handler = new StubHandler(context);
+        // Window.Page needs a handler (again after each MainPage change) for alerts to be shown.
+        window.PropertyChanging += (_, e) => { if (e.PropertyName == "Page" && window.Page != null) window.Page.Handler = null; };
+        window.PropertyChanged += (_, e) => { if (e.PropertyName == "Page" && window.Page != null) window.Page.Handler ??= new StubHandler(context); };
+        // Platform-enabled pages show their alerts at once; StartPage's alerts from inside App() are
+        // parked by MAUI and shown at its first NavigatedTo (which the stub handlers bring about).
+        window.DescendantAdded += (_, e) => { if (e.Element is Page p) p.IsPlatformEnabled = true; };
+        foreach (var page in Descendants(window).OfType<Page>()) page.IsPlatformEnabled = true;
+        window.Page!.Handler = new StubHandler(context);
+        ((IWindow)window).Created();   // -> OnStart
+        ((IWindow)window).Activated();
+    }
+
+    /// <summary>Stops the app (its UI thread ends); safe to call twice. The next Start gets a new app.</summary>
+    public void Stop()
+    {
+        if (stopped) return;
+        stopped = true;
+        lock (alerts) alerts.Clear();
+        loop.End();
+        if (!loop.OnUiThread) loop.Thread.Join(5000);
+        foreach (var popup in Popup.Opened.ToList()) popup.Close();
+        if (current == this) current = null;
+    }
+
+    public void Dispose() => Stop();
+
+    /// <summary>Runs the action on the app's UI thread and waits for it.</summary>
+    public void Do(Action action) => loop.Invoke(action);
+
+    /// <summary>Runs the function on the app's UI thread and returns its result.</summary>
+    public T Do<T>(Func<T> function)
+    {
+        T result = default!;
+        loop.Invoke(() => result = function());
+        return result;
+    }
+
+    /// <summary>
+    /// Waits until the app is idle: the UI queue quiet, the app's async handlers done (or waiting for
+    /// an alert answer, or unchanged for 2.5 s, as a countdown), and a Shell tab's page created as
+    /// the platform would. Inputs wait only for the handlers they started.
+    /// </summary>
+    public void Settle() => Settle(0);
+
+    void Settle(int baseline, int timeoutMs = 30000)
+    {
+        long deadline = Environment.TickCount64 + timeoutMs;
+        while (!Ended)
+        {
+            loop.WaitForIdle(baseline, () => CurrentAlert != null, deadline);
+            if (Ended || Environment.TickCount64 >= deadline || !Do(CreateShellPage)) return;
+        }
+    }
+
+    bool CreateShellPage()
+    {
+        if (window.Page is Shell shell && shell.CurrentItem?.CurrentItem?.CurrentItem is IShellContentController content
+            && content.Page == null)
+        {
+            content.GetOrCreateContent();
+            return true;
+        }
+        return false;
+    }
+
+    /// <summary>Does the input on the UI thread, then waits until the app is idle again.</summary>
+    void Input(Action action)
+    {
+        if (Ended) throw new InvalidOperationException("The app is not running.");
+        int baseline = loop.Operations;
+        Do(action);
+        Settle(baseline);
+    }
+
+    /// <summary>Waits the given seconds (timers and countdowns run), then until idle.</summary>
+    public void Wait(double seconds)
+    {
+        int baseline = loop.Operations;
+        Thread.Sleep(TimeSpan.FromSeconds(seconds));
+        Settle(baseline);
+    }
+
+    void Record(string what)
+    {
+        lock (opened) opened.Add(what);
+        Log.WriteLine(what);
+    }
+
+    // ---- alerts -------------------------------------------------------------------------------
+
+    Task<T> Show<T>(string kind, string? title, string? message, List<string?> buttons, Func<string, T> result)
+    {
+        var tcs = new TaskCompletionSource<T>();
+        var shown = buttons.Where(b => !string.IsNullOrEmpty(b)).Select(b => b!).ToList();
+        Alert alert = null!;
+        alert = new Alert
+        {
+            Kind = kind, Title = title, Message = message, Buttons = shown,
+            Complete = answer => { lock (alerts) alerts.Remove(alert); tcs.TrySetResult(result(answer)); },
+        };
+        lock (alerts) alerts.Add(alert);
+        Log.WriteLine($"[{kind}] {title}: {message} [{string.Join("] [", shown)}]");
+        return tcs.Task;
+    }
+
+    Task<bool> ShowAlert(AlertArguments a) =>
+        Show("alert", a.Title, a.Message, [a.Accept, a.Cancel], answer => a.Accept != null && Same(answer, a.Accept));
+
+    Task<string> ShowActionSheet(ActionSheetArguments a) =>
+        Show("action sheet", a.Title, null, [a.Destruction, .. a.Buttons, a.Cancel], answer => answer);
+
+    Task<string> ShowPrompt(PromptArguments a) =>
+        Show("prompt", a.Title, a.Message, [a.Accept, a.Cancel], answer => Same(answer, a.Cancel) ? null! : answer);
+
+    /// <summary>
+    /// Presses a button of the alert on screen (any text answers a prompt; its Cancel button cancels).
+    /// </summary>
+    public void Answer(string button) => Input(() =>
+    {
+        var alert = CurrentAlert ?? throw new InvalidOperationException("No alert is open.");
+        var pressed = alert.Buttons.FirstOrDefault(b => Same(b, button));
+        if (pressed == null && alert.Kind != "prompt")
+            throw new InvalidOperationException($"The {alert.Kind} has no button \"{button}\"; it has: {string.Join(", ", alert.Buttons)}.");
+        alert.Complete(pressed ?? button);
+    });
+
+    static bool Same(string? a, string? b) => string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);
+
+    // ---- input --------------------------------------------------------------------------------
+
+    [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "SendTapped")]
+    static extern void SendTapped(TapGestureRecognizer recognizer, View sender, Func<IElement?, Microsoft.Maui.Graphics.Point?>? getPosition);
+
+    /// <summary>Taps touchable number n: a button, image button, tap gesture, check box or Shell tab.</summary>
+    public void Tap(int n) => Tap(Touchable(n));
+    /// <summary>Taps the touchable with this x:Name, else with this text (see Number).</summary>
+    public void Tap(string nameOrText) => Tap(Touchable(nameOrText));
+    public void TapText(string text) => Tap(text);
+
+    public void Tap(Element element) => Input(() =>
+    {
+        Usable(element);
+        switch (element)
+        {
+            case IButton button: button.Pressed(); button.Released(); button.Clicked(); break;
+            case CheckBox box: box.IsChecked = !box.IsChecked; break;
+            case Switch toggle: toggle.IsToggled = !toggle.IsToggled; break;
+            case RadioButton radio: radio.IsChecked = true; break;
+            case ShellSection tab: ((Shell)window.Page!).CurrentItem = tab; break;
+            case View view when view.GestureRecognizers.OfType<TapGestureRecognizer>().Any():
+                foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+                    SendTapped(tap, view, null);
+                break;
+            default: throw new InvalidOperationException($"{element.GetType().Name} is not tapped: use type, pick or date.");
+        }
+    });
+
+    /// <summary>Types into an entry or editor (replacing its text, as a user who clears it first).</summary>
+    public void Type(int n, string text) => Type(Touchable(n), text);
+    public void Type(string nameOrText, string text) => Type(Touchable(nameOrText), text);
+
+    public void Type(Element element, string text) => Input(() =>
+    {
+        Usable(element);
+        if (element is not InputView input) throw new InvalidOperationException($"{element.GetType().Name} takes no typing.");
+        if (input.IsReadOnly) throw new InvalidOperationException("The field is read-only.");
+        input.Text = input.MaxLength >= 0 && text.Length > input.MaxLength ? text[..input.MaxLength] : text;
+    });
+
+    /// <summary>Picks an item of a picker by its text (exact, else the first that contains it).</summary>
+    public void Pick(int n, string item) => Pick(Touchable(n), item);
+    public void Pick(string nameOrText, string item) => Pick(Touchable(nameOrText), item);
+
+    public void Pick(Element element, string item) => Input(() =>
+    {
+        Usable(element);
+        if (element is not Picker picker) throw new InvalidOperationException($"{element.GetType().Name} is not a picker.");
+        var items = picker.Items.ToList();
+        int index = items.FindIndex(i => Same(i, item));
+        if (index < 0) index = items.FindIndex(i => i.Contains(item, StringComparison.OrdinalIgnoreCase));
+        if (index < 0) throw new InvalidOperationException($"No item \"{item}\"; the items are: {string.Join(", ", items)}.");
+        picker.SelectedIndex = index;
+    });
+
+    /// <summary>Ticks or unticks a check box (or a switch).</summary>
+    public void Check(int n) => Tap(n);
+    public void Check(string nameOrText) => Tap(nameOrText);
+
+    /// <summary>Sets a date picker to a date written dd/MM/yyyy.</summary>
+    public void Date(int n, string date) => Date(Touchable(n), date);
+    public void Date(string nameOrText, string date) => Date(Touchable(nameOrText), date);
+
+    public void Date(Element element, string date) => Input(() =>
+    {
+        Usable(element);
+        if (element is not DatePicker picker) throw new InvalidOperationException($"{element.GetType().Name} is not a date picker.");
+        var day = DateTime.ParseExact(date, "dd/MM/yyyy", CultureInfo.InvariantCulture);
+        if (day < picker.MinimumDate || day > picker.MaximumDate)
+            throw new InvalidOperationException($"The date picker allows {picker.MinimumDate:dd/MM/yyyy} to {picker.MaximumDate:dd/MM/yyyy}.");
+        picker.Date = day;
+    });
+
+    /// <summary>Pulls to refresh: the first refresh view on the page on top.</summary>
+    public void Refresh() => Input(() =>
+    {
+        NoAlert();
+        var view = Visible(TopPage()).OfType<RefreshView>().FirstOrDefault(r => r.IsEnabled && r.IsRefreshEnabled)
+            ?? throw new InvalidOperationException("Nothing on this page can be pulled to refresh.");
+        view.IsRefreshing = true;
+    });
+
+    /// <summary>Presses the hardware back button.</summary>
+    public void Back() => Input(() =>
+    {
+        NoAlert();
+        if (!((IWindow)window).BackButtonClicked()) Log.WriteLine("[phone] back: nothing to go back to");
+    });
+
+    void Usable(Element element)
+    {
+        NoAlert();
+        if (element is VisualElement { IsEnabled: false }) throw new InvalidOperationException("It is disabled.");
+    }
+
+    void NoAlert()
+    {
+        if (CurrentAlert is { } a) throw new InvalidOperationException($"An {a.Kind} is open: answer it first.");
+    }
+}
