@@ -76,26 +76,18 @@ sealed class FilePreferences(Store store) : IPreferences
     public void Remove(string key, string? sharedName = null) => store.Set(Key(key, sharedName), null);
     public void Clear(string? sharedName = null) => store.RemoveAll(Key("", sharedName));
 
-    public void Set<T>(string key, T value, string? sharedName = null) =>
-        store.Set(Key(key, sharedName), value switch
-        {
-            null => null,
-            DateTime d => d.ToBinary().ToString(CultureInfo.InvariantCulture),
-            DateTimeOffset d => d.ToString("O"),
-            _ => Convert.ToString(value, CultureInfo.InvariantCulture),
-        });
+    public void Set<T>(string key, T value, string? sharedName = null) => store.Set(Key(key, sharedName),
+        value is DateTime d ? d.ToBinary().ToString(CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture));
 
     public T Get<T>(string key, T defaultValue, string? sharedName = null)
     {
         var text = store.Get(Key(key, sharedName));
-        if (text == null) return defaultValue;
         var type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
         try
         {
-            object value = type == typeof(DateTime) ? DateTime.FromBinary(long.Parse(text, CultureInfo.InvariantCulture))
-                : type == typeof(DateTimeOffset) ? DateTimeOffset.Parse(text, CultureInfo.InvariantCulture)
-                : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
-            return (T)value;
+            return text == null ? defaultValue
+                : type == typeof(DateTime) ? (T)(object)DateTime.FromBinary(long.Parse(text, CultureInfo.InvariantCulture))
+                : (T)Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
         catch (Exception e) when (e is FormatException or InvalidCastException or OverflowException)
         {
@@ -128,11 +120,9 @@ sealed class PhoneAppInfo(Assembly app) : IAppInfo
 {
     public string PackageName => Name.ToLowerInvariant();
     public string Name => app.GetName().Name!;
-    // The app's build file says <Version>1.0</Version>: that is the informational version (without "+commit").
-    public string VersionString =>
-        app.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion.Split('+')[0]
-        ?? Version.ToString(2);
-    public Version Version => app.GetName().Version ?? new Version(1, 0);
+    // The build file's <Version>1.0</Version> is the informational version (less "+commit").
+    public string VersionString => app.GetCustomAttribute<AssemblyInformationalVersionAttribute>()!.InformationalVersion.Split('+')[0];
+    public Version Version => app.GetName().Version!;
     public string BuildString => Version.Build.ToString(CultureInfo.InvariantCulture);
     public void ShowSettingsUI() { }
     public AppTheme RequestedTheme => AppTheme.Light;

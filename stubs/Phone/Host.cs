@@ -26,11 +26,10 @@ public sealed class Alert
 public sealed partial class Host : IDisposable
 {
     static Host? current;
-    readonly UiLoop loop = new();
+    readonly UiLoop loop;
     readonly List<Alert> alerts = new();
     readonly List<string> opened = new();
     readonly List<Exception> errors = new();
-    readonly TaskCompletionSource exited = new(TaskCreationOptions.RunContinuationsAsynchronously);
     IMauiContext context = null!;
     Window window = null!;
     bool stopped;
@@ -39,12 +38,11 @@ public sealed partial class Host : IDisposable
     {
         DataFolder = dataFolder;
         Log = log;
-        loop.Crash += e =>
+        loop = new UiLoop(e =>
         {
             lock (errors) errors.Add(e);
             Log.WriteLine("[crash] " + e);
-        };
-        loop.Ended += () => exited.TrySetResult();
+        });
     }
 
     /// <summary>Where the phone prints what it opens, alerts as they come, and crashes.</summary>
@@ -53,7 +51,7 @@ public sealed partial class Host : IDisposable
     /// <summary>True once the app quit itself (Application.Quit) or the host was stopped.</summary>
     public bool Ended => loop.HasEnded;
     /// <summary>Completes when the app has ended.</summary>
-    public Task Exited => exited.Task;
+    public Task Exited => loop.Done;
     /// <summary>Everything the app opened: "[browser] URL", "[dialer] NUMBER", "[email] ...".</summary>
     public IReadOnlyList<string> Opened { get { lock (opened) return opened.ToList(); } }
     /// <summary>The last URL the app opened in the browser, or null.</summary>
@@ -247,21 +245,46 @@ public sealed partial class Host : IDisposable
     [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "SendTapped")]
     static extern void SendTapped(TapGestureRecognizer recognizer, View sender, Func<IElement?, Microsoft.Maui.Graphics.Point?>? getPosition);
 
-    /// <summary>Taps touchable number n: a button, image button, tap gesture, check box or Shell tab.</summary>
-    public void Tap(int n) => Tap(Touchable(n));
-    /// <summary>Taps the touchable with this x:Name, else with this text (see Number).</summary>
-    public void Tap(string nameOrText) => Tap(Touchable(nameOrText));
-    public void TapText(string text) => Tap(text);
+    // Each input names its element by its number on the screen, or by x:Name, else by its text.
 
-    public void Tap(Element element) => Input(() =>
+    /// <summary>Taps a button, image button, tap gesture, check box or Shell tab.</summary>
+    public void Tap(int n) => Touch(n, Press);
+    public void Tap(string nameOrText) => Touch(nameOrText, Press);
+    public void TapText(string text) => Touch(text, Press);
+
+    /// <summary>Ticks or unticks a check box.</summary>
+    public void Check(int n) => Touch(n, Tick);
+    public void Check(string nameOrText) => Touch(nameOrText, Tick);
+
+    /// <summary>Types into an entry or editor (replacing its text, as a user who clears it first).</summary>
+    public void Type(int n, string text) => Touch(n, e => Enter(e, text));
+    public void Type(string nameOrText, string text) => Touch(nameOrText, e => Enter(e, text));
+
+    /// <summary>Picks a picker's item by its text (exact, else the first that contains it).</summary>
+    public void Pick(int n, string item) => Touch(n, e => Choose(e, item));
+    public void Pick(string nameOrText, string item) => Touch(nameOrText, e => Choose(e, item));
+
+    /// <summary>Sets a date picker to a date written dd/MM/yyyy.</summary>
+    public void Date(int n, string date) => Touch(n, e => SetDate(e, date));
+    public void Date(string nameOrText, string date) => Touch(nameOrText, e => SetDate(e, date));
+
+    void Touch(object target, Action<Element> act)
     {
-        Usable(element);
+        var element = Touchable(target);
+        Input(() =>
+        {
+            NoAlert();
+            if (element is VisualElement { IsEnabled: false }) throw new InvalidOperationException("It is disabled.");
+            act(element);
+        });
+    }
+
+    void Press(Element element)
+    {
         switch (element)
         {
             case IButton button: button.Pressed(); button.Released(); button.Clicked(); break;
             case CheckBox box: box.IsChecked = !box.IsChecked; break;
-            case Switch toggle: toggle.IsToggled = !toggle.IsToggled; break;
-            case RadioButton radio: radio.IsChecked = true; break;
             case ShellSection tab: ((Shell)window.Page!).CurrentItem = tab; break;
             case View view when view.GestureRecognizers.OfType<TapGestureRecognizer>().Any():
                 foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
@@ -269,52 +292,34 @@ public sealed partial class Host : IDisposable
                 break;
             default: throw new InvalidOperationException($"{element.GetType().Name} is not tapped: use type, pick or date.");
         }
-    });
+    }
 
-    /// <summary>Types into an entry or editor (replacing its text, as a user who clears it first).</summary>
-    public void Type(int n, string text) => Type(Touchable(n), text);
-    public void Type(string nameOrText, string text) => Type(Touchable(nameOrText), text);
+    void Tick(Element e) => Press(e as CheckBox ?? throw new InvalidOperationException($"{e.GetType().Name} is not a check box."));
 
-    public void Type(Element element, string text) => Input(() =>
+    static void Enter(Element element, string text)
     {
-        Usable(element);
-        if (element is not InputView input) throw new InvalidOperationException($"{element.GetType().Name} takes no typing.");
-        if (input.IsReadOnly) throw new InvalidOperationException("The field is read-only.");
-        input.Text = input.MaxLength >= 0 && text.Length > input.MaxLength ? text[..input.MaxLength] : text;
-    });
+        if (element is not InputView input || input.IsReadOnly) throw new InvalidOperationException($"{element.GetType().Name} takes no typing.");
+        input.Text = text.Length > input.MaxLength ? text[..input.MaxLength] : text;
+    }
 
-    /// <summary>Picks an item of a picker by its text (exact, else the first that contains it).</summary>
-    public void Pick(int n, string item) => Pick(Touchable(n), item);
-    public void Pick(string nameOrText, string item) => Pick(Touchable(nameOrText), item);
-
-    public void Pick(Element element, string item) => Input(() =>
+    static void Choose(Element element, string item)
     {
-        Usable(element);
         if (element is not Picker picker) throw new InvalidOperationException($"{element.GetType().Name} is not a picker.");
         var items = picker.Items.ToList();
         int index = items.FindIndex(i => Same(i, item));
         if (index < 0) index = items.FindIndex(i => i.Contains(item, StringComparison.OrdinalIgnoreCase));
-        if (index < 0) throw new InvalidOperationException($"No item \"{item}\"; the items are: {string.Join(", ", items)}.");
-        picker.SelectedIndex = index;
-    });
+        picker.SelectedIndex = index >= 0 ? index
+            : throw new InvalidOperationException($"No item \"{item}\"; the items are: {string.Join(", ", items)}.");
+    }
 
-    /// <summary>Ticks or unticks a check box (or a switch).</summary>
-    public void Check(int n) => Tap(n);
-    public void Check(string nameOrText) => Tap(nameOrText);
-
-    /// <summary>Sets a date picker to a date written dd/MM/yyyy.</summary>
-    public void Date(int n, string date) => Date(Touchable(n), date);
-    public void Date(string nameOrText, string date) => Date(Touchable(nameOrText), date);
-
-    public void Date(Element element, string date) => Input(() =>
+    static void SetDate(Element element, string date)
     {
-        Usable(element);
         if (element is not DatePicker picker) throw new InvalidOperationException($"{element.GetType().Name} is not a date picker.");
         var day = DateTime.ParseExact(date, "dd/MM/yyyy", CultureInfo.InvariantCulture);
         if (day < picker.MinimumDate || day > picker.MaximumDate)
             throw new InvalidOperationException($"The date picker allows {picker.MinimumDate:dd/MM/yyyy} to {picker.MaximumDate:dd/MM/yyyy}.");
         picker.Date = day;
-    });
+    }
 
     /// <summary>Pulls to refresh: the first refresh view on the page on top.</summary>
     public void Refresh() => Input(() =>
@@ -331,12 +336,6 @@ public sealed partial class Host : IDisposable
         NoAlert();
         if (!((IWindow)window).BackButtonClicked()) Log.WriteLine("[phone] back: nothing to go back to");
     });
-
-    void Usable(Element element)
-    {
-        NoAlert();
-        if (element is VisualElement { IsEnabled: false }) throw new InvalidOperationException("It is disabled.");
-    }
 
     void NoAlert()
     {

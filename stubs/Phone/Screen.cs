@@ -45,20 +45,17 @@ public sealed partial class Host
     public IReadOnlyList<string> Texts() => Do(() =>
         Roots().SelectMany(Visible).Select(TextOf).Where(t => !string.IsNullOrEmpty(t)).ToList()!);
 
-    Element Touchable(int n)
-    {
-        var all = Do(() => Render().Touchables);
-        return n >= 1 && n <= all.Count ? all[n - 1]
-            : throw new InvalidOperationException($"There is no [{n}] on the screen (1 to {all.Count}).");
-    }
-
-    Element Touchable(string nameOrText) => Do(() =>
+    // By number on the screen, else by x:Name, else by text (exact, then contained).
+    Element Touchable(object target) => Do(() =>
     {
         var all = Render().Touchables;
-        return all.FirstOrDefault(e => e.StyleId == nameOrText || e.AutomationId == nameOrText)
-            ?? all.FirstOrDefault(e => Same(Caption(e), nameOrText))
-            ?? all.FirstOrDefault(e => Caption(e).Contains(nameOrText, StringComparison.OrdinalIgnoreCase))
-            ?? throw new InvalidOperationException($"Nothing on the screen is named or reads \"{nameOrText}\".");
+        if (target is int n)
+            return n >= 1 && n <= all.Count ? all[n - 1] : throw new InvalidOperationException($"There is no [{n}] on the screen (1 to {all.Count}).");
+        var s = (string)target;
+        return all.FirstOrDefault(e => e.StyleId == s || e.AutomationId == s)
+            ?? all.FirstOrDefault(e => Same(Caption(e), s))
+            ?? all.FirstOrDefault(e => Caption(e).Contains(s, StringComparison.OrdinalIgnoreCase))
+            ?? throw new InvalidOperationException($"Nothing on the screen is named or reads \"{s}\".");
     });
 
     // The page on top, its title view and the open popups.
@@ -71,28 +68,19 @@ public sealed partial class Host
         foreach (var popup in Popup.Opened) yield return popup;
     }
 
-    static IEnumerable<Element> Descendants(Element element)
+    // Children in reading order: a Grid's by row, then column.
+    static IEnumerable<Element> Children(Element e)
     {
-        yield return element;
-        foreach (var child in ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>())
-            foreach (var e in Descendants(child))
-                yield return e;
+        var children = ((IVisualTreeElement)e).GetVisualChildren().OfType<Element>();
+        return e is Grid ? children.OrderBy(Grid.GetRow).ThenBy(Grid.GetColumn) : children;
     }
 
-    // Visible elements in reading order (a Grid's children by row, then column).
-    static IEnumerable<Element> Visible(Element element)
-    {
-        if (element is VisualElement { IsVisible: false }) yield break;
-        yield return element;
-        IEnumerable<Element> children = ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>();
-        if (element is Grid)
-            children = children.OrderBy(c => c is BindableObject b ? Grid.GetRow(b) : 0).ThenBy(c => c is BindableObject b ? Grid.GetColumn(b) : 0);
-        foreach (var child in children)
-            foreach (var e in Visible(child))
-                yield return e;
-    }
+    static IEnumerable<Element> Descendants(Element e) => Children(e).SelectMany(Descendants).Prepend(e);
 
-    static bool IsTouchable(Element e) => e is IButton or InputView or CheckBox or Switch or RadioButton or Picker or DatePicker
+    static IEnumerable<Element> Visible(Element e) =>
+        e is VisualElement { IsVisible: false } ? [] : Children(e).SelectMany(Visible).Prepend(e);
+
+    static bool IsTouchable(Element e) => e is IButton or InputView or CheckBox or Picker or DatePicker
         || e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
     static string? TextOf(Element e) => e switch
@@ -169,12 +157,9 @@ public sealed partial class Host
                 if (!string.IsNullOrEmpty(e.StyleId) && e is not Page) line = line.Insert(line.IndexOf(' ') is var i and > 0 ? i : line.Length, " " + e.StyleId);
                 text.AppendLine(indent + (touchable ? $"[{Add(e)}] " : "") + line);
             }
-            if (e is WebView or Picker or DatePicker or Entry or Editor or Button or ImageButton) return;
+            if (e is WebView or Picker or DatePicker or InputView or IButton) return;
             var childIndent = touchable ? indent + "  " : indent; // texts inside a tappable frame belong to it
-            IEnumerable<Element> children = ((IVisualTreeElement)e).GetVisualChildren().OfType<Element>();
-            if (e is Grid)
-                children = children.OrderBy(c => Grid.GetRow(c)).ThenBy(c => Grid.GetColumn(c));
-            foreach (var child in children.Where(c => e is not Page || c != titleView)) Write(child, childIndent, numbered);
+            foreach (var child in Children(e).Where(c => e is not Page || c != titleView)) Write(child, childIndent, numbered);
         }
     }
 
@@ -184,12 +169,10 @@ public sealed partial class Host
         Label l => string.IsNullOrEmpty(TextOf(l)) ? null : $"label \"{TextOf(l)}\"",
         Button b => $"button \"{b.Text}\"",
         ImageButton b => $"imagebutton {Source(b.Source)}",
-        Entry or Editor => $"{(e is Entry ? "entry" : "editor")} \"{((InputView)e).Text}\""
-            + (string.IsNullOrEmpty(((InputView)e).Placeholder) ? "" : $" placeholder \"{((InputView)e).Placeholder}\"")
-            + (e is Entry { IsPassword: true } ? " (password)" : "") + (((InputView)e).IsReadOnly ? " (read-only)" : ""),
+        InputView i => $"{i.GetType().Name.ToLowerInvariant()} \"{i.Text}\""
+            + (string.IsNullOrEmpty(i.Placeholder) ? "" : $" placeholder \"{i.Placeholder}\"")
+            + (i is Entry { IsPassword: true } ? " (password)" : "") + (i.IsReadOnly ? " (read-only)" : ""),
         CheckBox c => $"check {(c.IsChecked ? "[x]" : "[ ]")}",
-        Switch s => $"switch {(s.IsToggled ? "on" : "off")}",
-        RadioButton r => $"radio {(r.IsChecked ? "(o)" : "( )")} \"{r.Content}\"",
         Picker p => $"picker \"{p.SelectedItem ?? (p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : "")}\""
             + (string.IsNullOrEmpty(p.Title) ? "" : $" title \"{p.Title}\"") + $" items: {string.Join(" | ", p.Items)}",
         DatePicker d => $"date {d.Date:dd/MM/yyyy} (from {d.MinimumDate:dd/MM/yyyy} to {d.MaximumDate:dd/MM/yyyy})",
@@ -210,7 +193,6 @@ public sealed partial class Host
         null => "(none)",
         FileImageSource f => f.File,
         UriImageSource u => u.Uri?.ToString() ?? "(uri)",
-        FontImageSource f => $"glyph \"{f.Glyph}\"",
         _ => $"({source.GetType().Name.Replace("ImageSource", "").ToLowerInvariant()})",
     };
 

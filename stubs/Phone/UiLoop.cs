@@ -13,23 +13,21 @@ namespace Phone;
 sealed class UiLoop : SynchronizationContext
 {
     readonly BlockingCollection<(SendOrPostCallback, object?)> queue = new();
+    readonly TaskCompletionSource done = new(TaskCreationOptions.RunContinuationsAsynchronously);
     int busy;        // items queued or running
     int operations;  // async void methods still running (they call OperationStarted/Completed)
     long lastWork = Environment.TickCount64, lastOperationChange = Environment.TickCount64;
-    volatile bool ended;
 
-    public Thread Thread { get; }
-    public event Action<Exception>? Crash;
-    public event Action? Ended;
-
-    public UiLoop()
+    public UiLoop(Action<Exception> crash)
     {
-        Thread = new Thread(Run) { IsBackground = true, Name = "phone UI" };
+        Thread = new Thread(() => Run(crash)) { IsBackground = true, Name = "phone UI" };
         Thread.Start();
     }
 
+    public Thread Thread { get; }
+    public Task Done => done.Task;
+    public bool HasEnded => done.Task.IsCompleted;
     public bool OnUiThread => Thread.CurrentThread == Thread;
-    public bool HasEnded => ended;
     public int Operations => Volatile.Read(ref operations);
 
     public override void Post(SendOrPostCallback d, object? state)
@@ -41,40 +39,29 @@ sealed class UiLoop : SynchronizationContext
 
     public override void Send(SendOrPostCallback d, object? state) => Invoke(() => d(state));
     public override SynchronizationContext CreateCopy() => this;
-
-    public override void OperationStarted()
-    {
-        Interlocked.Increment(ref operations);
-        lastOperationChange = Environment.TickCount64;
-    }
-
-    public override void OperationCompleted()
-    {
-        Interlocked.Decrement(ref operations);
-        lastOperationChange = Environment.TickCount64;
-    }
+    public override void OperationStarted() { Interlocked.Increment(ref operations); lastOperationChange = Environment.TickCount64; }
+    public override void OperationCompleted() { Interlocked.Decrement(ref operations); lastOperationChange = Environment.TickCount64; }
 
     /// <summary>Runs the action on the UI thread and waits for it; its exception is rethrown here.</summary>
     public void Invoke(Action action)
     {
         if (OnUiThread) { action(); return; }
-        if (ended) throw new InvalidOperationException("The app is not running.");
         Exception? error = null;
-        using var done = new ManualResetEventSlim();
-        Post(_ => { try { action(); } catch (Exception e) { error = e; } finally { done.Set(); } }, null);
-        while (!done.Wait(100))
-            if (ended) throw new InvalidOperationException("The app is not running.");
+        using var finished = new ManualResetEventSlim();
+        Post(_ => { try { action(); } catch (Exception e) { error = e; } finally { finished.Set(); } }, null);
+        while (!finished.Wait(100))
+            if (HasEnded) throw new InvalidOperationException("The app is not running.");
         if (error != null) ExceptionDispatchInfo.Throw(error);
     }
 
     /// <summary>
     /// Waits until nothing has run for quietMs and the async void methods started since `baseline`
-    /// was taken have finished (or are waiting for the user, or have not changed for longMs: a
-    /// countdown loop, say). Timers and HTTP calls in flight are not seen otherwise.
+    /// was taken have finished (or wait for the user, or have not changed for longMs: a countdown
+    /// loop, say). Timers and HTTP calls in flight are not seen otherwise.
     /// </summary>
     public void WaitForIdle(int baseline, Func<bool> waitingForUser, long deadline, int quietMs = 150, int longMs = 2500)
     {
-        while (!ended && Environment.TickCount64 < deadline)
+        while (!HasEnded && Environment.TickCount64 < deadline)
         {
             long now = Environment.TickCount64;
             if (Volatile.Read(ref busy) == 0 && now - lastWork >= quietMs &&
@@ -86,17 +73,16 @@ sealed class UiLoop : SynchronizationContext
 
     public void End() => queue.CompleteAdding();
 
-    void Run()
+    void Run(Action<Exception> crash)
     {
         SetSynchronizationContext(this);
         foreach (var (d, state) in queue.GetConsumingEnumerable())
         {
             try { d(state); }
-            catch (Exception e) { Crash?.Invoke(e); }
+            catch (Exception e) { crash(e); }
             finally { lastWork = Environment.TickCount64; Interlocked.Decrement(ref busy); }
         }
-        ended = true;
-        Ended?.Invoke();
+        done.SetResult();
     }
 }
 
@@ -121,7 +107,7 @@ sealed class LoopDispatcher(UiLoop loop) : IDispatcher
 
 sealed class LoopTimer(UiLoop loop) : IDispatcherTimer
 {
-    int generation;
+    int generation; // a Stop() or a new Start() retires the ticks already on their way
     public TimeSpan Interval { get; set; }
     public bool IsRepeating { get; set; } = true;
     public bool IsRunning { get; private set; }
