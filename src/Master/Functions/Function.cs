@@ -574,7 +574,7 @@ namespace Master.Functions
         /// </summary>
         public static string GetApiFix()
         {
-            return "https://golfbooking.example/app_root/api/";
+            return Environment.GetEnvironmentVariable("BOOKING_API_URL") ?? "https://golfbooking.example/app_root/api/";
         }
 
         public static void SetApiGolfCourse(string value)
