@@ -131,13 +131,13 @@ public partial class StartPage : ContentPage
                                         if (await GetProfile(Master.Functions.Function.GetMSIndividualQid())) { GetGolfCourse(); }
                                         else
                                         {
+                                            await DisplayAlert("Message", "Unable to access Please log in again.", "OK");
                                             Master.Functions.Function.SetMSIndividualQid("");
                                             await Navigation.PushAsync(new INLoginPage());
                                         }
                                     }
                                     else
                                     {
-                                        await DisplayAlert("Message", "Unable to access Please log in again.", "OK");
                                         Master.Functions.Function.SetMSIndividualQid("");
                                         await Navigation.PushAsync(new INLoginPage());
                                     }
@@ -150,13 +150,13 @@ public partial class StartPage : ContentPage
                                     if (await GetProfile(Master.Functions.Function.GetMSIndividualQid())) { GetGolfCourse(); }
                                     else
                                     {
+                                        await DisplayAlert("Message", "Unable to access Please log in again.", "OK");
                                         Master.Functions.Function.SetMSIndividualQid("");
                                         await Navigation.PushAsync(new INLoginPage());
                                     }
                                 }
                                 else
                                 {
-                                    await DisplayAlert("Message", "Unable to access Please log in again.", "OK");
                                     Master.Functions.Function.SetMSIndividualQid("");
                                     await Navigation.PushAsync(new INLoginPage());
                                 }
