@@ -113,6 +113,50 @@ public partial class INGolfCoursePage : ContentPage
     }
 
     /// <summary>
+    /// One Frame per course, ClassId "id_name_image" as OnTapp reads it, with a star Image whose
+    /// ClassId part 1 is the course id and part 3 the icon ("star.png" when not a favourite).
+    /// </summary>
+    private async void SetData(List<ms_golf_course> data_json)
+    {
+        foreach (var a in data_json)
+        {
+            //get image
+            _URL = string.Format("{0}MSGolfCourse?image={1}", Function.GetApiFix(), a.id + ".png");
+            _Response = _Client.GetAsync(_URL).Result;
+            var data = await _Response.Content.ReadAsStringAsync();
+            data = Function.ClearJsonString(data);
+
+            string icon = await GetListMSIndividualFavorite(a.id, Function.GetMSIndividualQid()) ? "starfill.png" : "star.png";
+            var star = new Image { Source = icon, ClassId = "Image_" + a.id + "_Favorite_" + icon, HeightRequest = 30, WidthRequest = 30, VerticalOptions = LayoutOptions.Center };
+            var tapImage = new TapGestureRecognizer();
+            tapImage.Tapped += OnTappImage;
+            star.GestureRecognizers.Add(tapImage);
+
+            var frame = new Frame
+            {
+                ClassId = a.id + "_" + a.name + "_" + data,
+                Style = (Style)Application.Current.Resources["Style_Frame_ReportList"],
+                Margin = new Thickness(0, 0, 0, 10),
+                Content = new StackLayout
+                {
+                    Orientation = StackOrientation.Horizontal,
+                    Spacing = 10,
+                    Children =
+                    {
+                        new Image { Source = data, HeightRequest = 50, WidthRequest = 50 },
+                        new Label { Text = a.name, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.StartAndExpand, Style = (Style)Application.Current.Resources["Style_Label_Head"] },
+                        star
+                    }
+                }
+            };
+            var tapFrame = new TapGestureRecognizer();
+            tapFrame.Tapped += OnTapp;
+            frame.GestureRecognizers.Add(tapFrame);
+            StackLayout_ListGolfCourse.Children.Add(frame);
+        }
+    }
+
+    /// <summary>
     /// A Frame's ClassId is expected to be "id_name_image" in the same layout that CourseAuto
     /// reads.
     /// </summary>
