@@ -182,7 +182,7 @@ public partial class INGolfCoursePage : ContentPage
             {
                 // The course id is saved only after MSGolfCourseSet succeeds, so a failed
                 // selection leaves the previous choice in place.
-                Preferences.Set("GolfCourse", classId_split[0]);
+                Function.SetGolfCourseCodeCurrent(classId_split[0]);
                 Function.SetLogoCompanyCourseImage(classId_split[2]);
                 Application.Current!.MainPage = new ShellPage();
                 popupService.ClosePopup(loading);
@@ -217,7 +217,7 @@ public partial class INGolfCoursePage : ContentPage
             string _res = MSGolfCourseSet(Function.GetProduction(), classId_split[0]).Result;
             if (_res == "")
             {
-                Preferences.Set("GolfCourse", classId_split[0]);
+                Function.SetGolfCourseCodeCurrent(classId_split[0]);
                 Function.SetLogoCompanyCourseImage(classId_split[2]);
                 Function.SetGolfCourseType(Function.GetGolfCourseCurrent(), "Member");
                 Function.SetSecondsCurrentGetOTP(Function.GetSecondsGetOTP());
