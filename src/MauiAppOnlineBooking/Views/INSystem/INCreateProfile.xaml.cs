@@ -145,7 +145,7 @@ public partial class INCreateProfile
             {
                 // Replacing MainPage drops the whole navigation stack, so Back cannot return to
                 // this form.
-                Application.Current!.MainPage = new MauiAppOnlineBooking.Views.GCSystem.ShellPage();
+                Application.Current!.MainPage = new NavigationPage(new INGolfCoursePage());
             }
             else
             {
