@@ -79,6 +79,56 @@ public partial class GCHistory : ContentPage
         });
     }
 
+    private void SetData(List<ws_book_get> Data)
+    {
+        if (Data == null || Data.Count == 0)
+        {
+            ShowHistoryListNull();
+            return;
+        }
+
+        foreach (ws_book_get item in Data)
+        {
+            // The nine fields are the ones OnTappListHistory reads back; field 6 is the course.
+            Frame frame = new Frame
+            {
+                ClassId = $"{item.qid}_{item.voucher}_{Function.DatetimeToDate(item.teetime)}_{item.status}_{item.pay_date}_{item.timestamp}_{item.course}_{item.status_dtl}_{item.payment_type}",
+                Style = (Style)Application.Current.Resources["Style_Frame_ReportList"],
+                Padding = 10,
+                Margin = new Thickness(10, 0, 10, 10),
+                Content = new StackLayout
+                {
+                    Children =
+                    {
+                        new StackLayout
+                        {
+                            Orientation = StackOrientation.Horizontal,
+                            Children =
+                            {
+                                new Label { Text = item.voucher, FontAttributes = FontAttributes.Bold },
+                                new Label { Text = item.status_dtl, TextColor = Color.FromArgb(Function.GetColorPaymentStatus(item.status)), HorizontalOptions = LayoutOptions.EndAndExpand }
+                            }
+                        },
+                        new Label { Text = Function.DatetimeToDate(item.teetime) + " " + Function.StringDatetimeToTime(item.teetime) + "(" + item.course + ")" },
+                        new StackLayout
+                        {
+                            Orientation = StackOrientation.Horizontal,
+                            Children =
+                            {
+                                new Label { Text = item.count + " Golfers" },
+                                new Label { Text = Function.NumberFormat(item.price) + " THB", HorizontalOptions = LayoutOptions.EndAndExpand }
+                            }
+                        }
+                    }
+                }
+            };
+            TapGestureRecognizer tap = new TapGestureRecognizer();
+            tap.Tapped += OnTappFrame;
+            frame.GestureRecognizers.Add(tap);
+            StackLayout_ListBook.Add(frame);
+        }
+    }
+
     /// <summary>
     /// A refresh reruns Start, so it also waits the one-second delay before reloading.
     /// </summary>
