@@ -238,6 +238,13 @@ public partial class GCBookingPage : ContentPage
         Label_DataNotFound.IsVisible = false;
     }
 
+    public async Task LoadTeetime(string cbcode, DateTime? date, string book_status)
+    {
+        _URL = string.Format("{0}WSTeetimeGet?cbcode={1}&date={2}&book_status={3}"
+        , Function.GetApi(), cbcode, Function.DateToStr(date), book_status);
+        await GCTeetimeList.Load(this, _URL, OnTappTeetime);
+    }
+
     public async void SetSelectTeetime()
     {
         _ListTeetime.Clear();

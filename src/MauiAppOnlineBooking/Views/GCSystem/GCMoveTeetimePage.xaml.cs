@@ -290,6 +290,15 @@ public partial class GCMoveTeetimePage : ContentPage
         Label_DataNotFound.IsVisible = false;
     }
     /// <summary>
+    /// Same list as the booking page, asked for this booking item, so the server can leave out or
+    /// disable what it may not move to.
+    /// </summary>
+    public async Task LoadTeetime(string cbcode, string ms_individual_qid, DateTime? date, string voucher, string qid_teetime)
+    {
+        _URL = string.Format("{0}WSTeetimeGet?cbcode={1}&date={2}&book_status=A&ms_individual_qid={3}&booking_number={4}&itemcode={5}", Function.GetApi(), cbcode, Function.DateToStr(date), ms_individual_qid, voucher, qid_teetime);
+        await GCTeetimeList.Load(this, _URL, OnTappTeetime);
+    }
+    /// <summary>
     /// Turns each "qid_time_course" string into a teetime_set and stores the list for the
     /// confirmation page. Any split failure shows an error and reloads the date.
     /// </summary>
