@@ -25,11 +25,11 @@ public static class GCTeetimeList
                 if (!_ListCourse.Contains(item.course))
                 {
                     _ListCourse.Add(item.course);
-                    Button Button_Course = page.FindByName<Button>("Button_Course_" + (_ListCourse.Count - 1));
+                    Button Button_Course = page.FindByName("Button_Course_" + (_ListCourse.Count - 1)) as Button;
                     Button_Course.Text = item.course;
                     Button_Course.IsVisible = true;
                 }
-                Grid Grid_LoadTeetime = page.FindByName<Grid>("Grid_LoadTeetime_" + _ListCourse.IndexOf(item.course));
+                Grid Grid_LoadTeetime = page.FindByName("Grid_LoadTeetime_" + _ListCourse.IndexOf(item.course)) as Grid;
                 // Three frames a row; rows are added once the XAML's three are used up.
                 int n = Grid_LoadTeetime.Count;
                 if (n / 3 >= Grid_LoadTeetime.RowDefinitions.Count) Grid_LoadTeetime.RowDefinitions.Add(new RowDefinition());
@@ -55,8 +55,8 @@ public static class GCTeetimeList
         {
         }
         // As ShowLoadingTeetime set them: the loader goes, and "No teetime" shows when nothing came.
-        page.FindByName<ActivityIndicator>("ActivityIndicator_LoadingTeetime").IsVisible = false;
-        page.FindByName<Label>("Label_DataNotFound").IsVisible = _ListCourse.Count == 0;
-        page.FindByName<StackLayout>("StackLayout_Status_Loading").IsVisible = _ListCourse.Count == 0;
+        (page.FindByName("ActivityIndicator_LoadingTeetime") as ActivityIndicator).IsVisible = false;
+        (page.FindByName("Label_DataNotFound") as Label).IsVisible = _ListCourse.Count == 0;
+        (page.FindByName("StackLayout_Status_Loading") as StackLayout).IsVisible = _ListCourse.Count == 0;
     }
 }
