@@ -21,12 +21,10 @@ public partial class GCBookingPage : ContentPage
     private string _URL = "";
     private string _Book_Status = "A";
     private short _MaximumBook;
-    private string _Golfer_Type_Select = "";
 
     ArrayList _AlTeetime = new ArrayList();
     List<teetime_set> _ListTeetime = new List<teetime_set>();
     teetime_set _Teetime = new teetime_set();
-    ms_rt ms_rt = new ms_rt();
     private void Tap_PopAsync(object sender, EventArgs e)
     {
         // GoToAsync is not awaited, so the tab bar and booking source are reset while navigation
@@ -125,84 +123,6 @@ public partial class GCBookingPage : ContentPage
         }
         catch { }
     }
-    //================== Member Verify =================
-    private async void Clicked_Check(object sender, EventArgs e)
-    {
-        var classId = ((Button)sender).ClassId;
-        #pragma warning disable CS8600 // Converting null literal or possible null value to non-nullable type.
-        // ClassId is expected to be "X_Y_a_b"; parts 2 and 3 select the matching entry and icons,
-        // e.g. "Button_Check_0_3" finds "Entry_Verify_Member_0_3".
-        Entry Entry_Verify_Member = FindByName("Entry_Verify_Member_" + classId.Split('_')[2] + "_" + classId.Split('_')[3]) as Entry;
-        Image Image_Verify_Success = FindByName("Image_Verify_Success_" + classId.Split('_')[2] + "_" + classId.Split('_')[3]) as Image;
-        Image Image_Verify_Error = FindByName("Image_Verify_Error_" + classId.Split('_')[2] + "_" + classId.Split('_')[3]) as Image;
-        #pragma warning restore CS8600 // Converting null literal or possible null value to non-nullable type.
-
-        if (string.IsNullOrEmpty(Entry_Verify_Member.Text))
-        {
-            Entry_Verify_Member.Focus();
-        }
-        else
-        {
-            // A disabled entry means this ID was already verified, so a second press does nothing.
-            if (!Entry_Verify_Member.IsEnabled)
-                return;
-
-            // A non-empty message means the same member ID is already verified in another golfer
-            // slot, and the server is not called.
-            string msg = CheckMemberIDAlready(Entry_Verify_Member.Text);
-            if (string.IsNullOrEmpty(msg))
-            {
-                // .Result blocks the UI thread until the verify call returns.
-                ms_rt = WSMemberVerify(Function.GetGolfCourseCodeCurrent(), Function.DateToStr(DatePicker_teetime.Date), Entry_Verify_Member.Text).Result;
-                if (ms_rt != null)
-                {
-                    // Success needs an empty error and a non-empty success field; anything else
-                    // shows the server error and the error icon.
-                    if (string.IsNullOrEmpty(ms_rt.error) && !string.IsNullOrEmpty(ms_rt.success))
-                    {
-                        // Disabling the entry locks the verified ID and marks it for
-                        // CheckMemberIDAlready, which only counts disabled entries.
-                        Entry_Verify_Member.BackgroundColor = (Color)Application.Current.Resources["color_disable"];
-                        Entry_Verify_Member.IsEnabled = false;
-                        Image_Verify_Error.IsVisible = false;
-                        Image_Verify_Success.IsVisible = true;
-                    }
-                    else
-                    {
-                        DisplayAlert("Message", ms_rt.error, "Close");
-                        Image_Verify_Success.IsVisible = false;
-                        Image_Verify_Error.IsVisible = true;
-                    }
-                }
-                else
-                {
-                    Image_Verify_Success.IsVisible = false;
-                    Image_Verify_Error.IsVisible = true;
-                }
-            }
-            else
-            {
-                DisplayAlert("Message", msg, "Close");
-            }
-        }
-    }
-
-    private void Clicked_Clear(object sender, EventArgs e)
-    {
-        var classId = ((Button)sender).ClassId;
-        #pragma warning disable CS8600 // Converting null literal or possible null value to non-nullable type.
-        Entry Entry_Verify_Member = FindByName("Entry_Verify_Member_" + classId.Split('_')[2] + "_" + classId.Split('_')[3]) as Entry;
-        Image Image_Verify_Success = FindByName("Image_Verify_Success_" + classId.Split('_')[2] + "_" + classId.Split('_')[3]) as Image;
-        Image Image_Verify_Error = FindByName("Image_Verify_Error_" + classId.Split('_')[2] + "_" + classId.Split('_')[3]) as Image;
-        #pragma warning restore CS8600 // Converting null literal or possible null value to non-nullable type.
-
-        // Clearing re-enables the entry, so its ID stops counting as already verified.
-        Entry_Verify_Member.Text = "";
-        Entry_Verify_Member.IsEnabled = true;
-        Image_Verify_Success.IsVisible = false;
-        Image_Verify_Error.IsVisible = false;
-        Entry_Verify_Member.BackgroundColor = (Color)Application.Current.Resources["DefaultColor"];
-    }
 
     private void Clicked_Course(object sender, EventArgs e)
     {
@@ -279,34 +199,6 @@ public partial class GCBookingPage : ContentPage
     }
 
     #region API
-    public async Task<ws_price_time> GetMinMaxDateTime(string cbcode, DateTime date, string time)
-    {
-        try
-        {
-            _URL = string.Format("{0}WSPriceDateTime?cbcode={1}&date={2}&time={3}"
-            , Function.GetApi(), cbcode, Function.DateToStr(date), time);
-
-            // .Result blocks the calling thread on the request; any failure, including an empty
-            // list, returns null.
-            _Response = _Client.GetAsync($"{_URL}").Result;
-            List<ws_price_time> _ListGetMinMaxDateTime =
-            JsonConvert.DeserializeObject<List<ws_price_time>>
-            (Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
-
-            // Only the first element is returned; an empty list returns null.
-            foreach (ws_price_time ws_pt in _ListGetMinMaxDateTime)
-            {
-                return ws_pt;
-            }
-
-            return null;
-        }
-        catch
-        {
-            return null;
-        }
-    }
-
     public async Task<string> WSDayType(DateTime? date)
     {
         try
@@ -343,68 +235,6 @@ public partial class GCBookingPage : ContentPage
         {
             // When the limit cannot be fetched or parsed, 2 is used as the maximum.
             return 2;
-        }
-    }
-
-    public async Task<ms_rt> WSMemberVerify(string cbcode, string date, string member_id)
-    {
-        try
-        {
-            _URL = string.Format("{0}WSMemberVerify?cbcode={1}&date={2}&member_id={3}"
-            , Function.GetApi(), cbcode, date, member_id);
-
-            _Response = _Client.GetAsync($"{_URL}").Result;
-            string clear_str = await _Response.Content.ReadAsStringAsync();
-
-            clear_str = Function.ClearJsonString(clear_str);
-            // This also overwrites the ms_rt field, which Clicked_Check assigns again with the
-            // result.
-            ms_rt = JsonConvert.DeserializeObject<ms_rt>(clear_str);
-
-            return ms_rt;
-        }
-        catch
-        {
-            return null;
-        }
-    }
-
-    public string CheckMemberIDAlready(string member_id)
-    {
-        try
-        {
-            // Scans slot grid 0..1 by 0..9; slots that are not on the page are null and skipped.
-            for (short x = 0; x <= 1; x++)
-            {
-                for (short i = 0; i <= 9; i++)
-                {
-                    #pragma warning disable CS8600 // Converting null literal or possible null value to non-nullable type.
-                    Picker Picker_TypeGolfer = FindByName("Picker_TypeGolfer_" + x.ToString() + "_" + i.ToString()) as Picker;
-                    StackLayout StackLayout_SubGolfer = FindByName("StackLayout_SubGolfer_" + x.ToString() + "_" + i.ToString()) as StackLayout;
-                    #pragma warning restore CS8600 // Converting null literal or possible null value to non-nullable type.
-
-                    // Only visible slots with a chosen golfer type are checked; a missing
-                    // StackLayout_SubGolfer throws and the catch returns "", letting the ID pass.
-                    if (Picker_TypeGolfer != null && StackLayout_SubGolfer.IsVisible && Picker_TypeGolfer.SelectedIndex >= 0)
-                    {
-                        _Golfer_Type_Select = ((ms_new_list)Picker_TypeGolfer.SelectedItem).id;
-                        // Only slots of type "MEM" hold member IDs to compare against.
-                        if (_Golfer_Type_Select.Equals("MEM"))
-                        {
-                            var Entry_Verify_Member = FindByName("Entry_Verify_Member_" + x.ToString() + "_" + i.ToString()) as Entry;
-                            if (Entry_Verify_Member.Text.Equals(member_id) && (!Entry_Verify_Member.IsEnabled) )
-                            {
-                                return "ID Already";
-                            }
-                        }
-                    }
-                }
-            }
-            return "";
-        }
-        catch
-        {
-            return "";
         }
     }
 
