@@ -7,6 +7,8 @@ using System.Text.Json;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.Communication;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Hosting;
 using Microsoft.Maui.Networking;
@@ -31,7 +33,18 @@ static class DeviceServices
             .AddSingleton<IPhoneDialer>(new PhoneDialerStandIn(opened))
             .AddSingleton<IEmail>(new PhoneEmail(opened));
         builder.Build().Dispose();
+        // Named font sizes in XAML (FontSize="Large") ask the platform: Android's sizes.
+        DependencyService.RegisterSingleton<IFontNamedSizeService>(new AndroidFontSizes());
     }
+}
+
+sealed class AndroidFontSizes : IFontNamedSizeService
+{
+    public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+    {
+        NamedSize.Micro => 10, NamedSize.Medium => 17, NamedSize.Large => 22, NamedSize.Body or NamedSize.Subtitle => 16,
+        NamedSize.Caption => 12, NamedSize.Title => 24, NamedSize.Header => 96, _ => 14,
+    };
 }
 
 /// <summary>A string dictionary saved to a JSON file on every change.</summary>

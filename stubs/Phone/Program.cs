@@ -61,8 +61,9 @@ while (Console.ReadLine() is { } line)
 leaving = true;
 return 0;
 
-// N is the number on the screen; anything else is an x:Name or a text on the screen.
+// N is the number on the screen; anything else is an x:Name or a text on the screen ("7" is the text 7).
 static void Each(string target, Action<int> byNumber, Action<string> byName)
 {
-    if (int.TryParse(target, out int n)) byNumber(n); else byName(target);
+    if (int.TryParse(target, out int n)) byNumber(n);
+    else byName(target.Length > 1 && target[0] == '"' && target[^1] == '"' ? target[1..^1] : target);
 }

@@ -149,7 +149,6 @@ public sealed partial class Host
             if (touchable)
             {
                 line ??= "tap";
-                if (!string.IsNullOrEmpty(e.ClassId)) line += $" #{e.ClassId}";
                 if (e is VisualElement { IsEnabled: false }) line += " (disabled)";
             }
             if (line != null)
