@@ -20,6 +20,7 @@ static class DeviceServices
 {
     public static void Install(string dataFolder, Assembly app, Action<string> opened)
     {
+        Directory.CreateDirectory(dataFolder);
         var store = new Store(Path.Combine(dataFolder, "phone-storage.json"));
         var builder = MauiApp.CreateBuilder(useDefaults: false);
         builder.ConfigureEssentials(); // its initializer copies these into Preferences.Default etc.
@@ -48,19 +49,10 @@ sealed class AndroidFontSizes : IFontNamedSizeService
 }
 
 /// <summary>A string dictionary saved to a JSON file on every change.</summary>
-sealed class Store
+sealed class Store(string file)
 {
-    readonly string file;
-    readonly Dictionary<string, string> values;
-
-    public Store(string file)
-    {
-        this.file = file;
-        Directory.CreateDirectory(Path.GetDirectoryName(file)!);
-        values = File.Exists(file)
-            ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)) ?? new()
-            : new();
-    }
+    readonly Dictionary<string, string> values =
+        File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)) ?? new() : new();
 
     public string? Get(string key) { lock (values) return values.GetValueOrDefault(key); }
 
@@ -75,9 +67,7 @@ sealed class Store
 
     public void RemoveAll(string prefix)
     {
-        lock (values)
-            foreach (var key in values.Keys.Where(k => k.StartsWith(prefix)).ToList())
-                Set(key, null);
+        lock (values) foreach (var key in values.Keys.Where(k => k.StartsWith(prefix)).ToList()) Set(key, null);
     }
 }
 

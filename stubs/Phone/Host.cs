@@ -1,9 +1,8 @@
 // Stand-in for the phone: the host. It starts the real app headless (MauiProgram.CreateMauiApp() on
-// its own UI thread, the window through IApplication.CreateWindow, as Android does), shows alerts,
+// its own UI thread, the window through IApplication.CreateWindow, as Android does), shows alerts
 // and takes input. The tests use it directly; Program.cs wraps it in a console loop.
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Globalization;
+using System.Runtime.CompilerServices;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui;
@@ -16,7 +15,7 @@ namespace Phone;
 /// <summary>An alert, action sheet or prompt waiting for an answer.</summary>
 public sealed class Alert
 {
-    public required string Kind { get; init; }     // "alert", "action sheet" or "prompt"
+    public required string Kind { get; init; } // "alert", "action sheet" or "prompt"
     public string? Title { get; init; }
     public string? Message { get; init; }
     public required IReadOnlyList<string> Buttons { get; init; }
@@ -30,7 +29,6 @@ public sealed partial class Host : IDisposable
     readonly List<Alert> alerts = new();
     readonly List<string> opened = new();
     readonly List<Exception> errors = new();
-    IMauiContext context = null!;
     Window window = null!;
     bool stopped;
 
@@ -45,86 +43,83 @@ public sealed partial class Host : IDisposable
         });
     }
 
-    /// <summary>Where the phone prints what it opens, alerts as they come, and crashes.</summary>
+    /// <summary>Where the phone prints what the app opens, alerts as they come, and crashes.</summary>
     public TextWriter Log { get; set; }
     public string DataFolder { get; }
+    public Window Window => window;
     /// <summary>True once the app quit itself (Application.Quit) or the host was stopped.</summary>
     public bool Ended => loop.HasEnded;
-    /// <summary>Completes when the app has ended.</summary>
     public Task Exited => loop.Done;
-    /// <summary>Everything the app opened: "[browser] URL", "[dialer] NUMBER", "[email] ...".</summary>
+    /// <summary>What the app opened, in order: "[browser] URL", "[dialer] NUMBER", "[email] ...".</summary>
     public IReadOnlyList<string> Opened { get { lock (opened) return opened.ToList(); } }
-    /// <summary>The last URL the app opened in the browser, or null.</summary>
     public string? LastUrl => Opened.LastOrDefault(o => o.StartsWith("[browser] "))?["[browser] ".Length..];
     /// <summary>Exceptions that reached the UI loop (a real phone would have crashed).</summary>
     public IReadOnlyList<Exception> Errors { get { lock (errors) return errors.ToList(); } }
-    /// <summary>The alert on screen (the oldest one pending), or null.</summary>
+    /// <summary>The alert on screen (the oldest pending), or null.</summary>
     public Alert? CurrentAlert { get { lock (alerts) return alerts.FirstOrDefault(); } }
-    public Window Window => window;
 
     /// <summary>
-    /// Boots the app as headless-maui.md describes and waits until it is idle. One host per process
-    /// at a time (Essentials and the dispatcher are process-wide); Stop it before starting another.
+    /// Boots the app (as notes/headless-maui.md describes) and waits until it is idle. Essentials and
+    /// the dispatcher are process-wide, so one host runs at a time: Stop it before the next Start.
     /// </summary>
     public static Host Start(string dataFolder, TextWriter? log = null)
     {
         if (current is { Ended: true }) current.Stop(); // the app quit itself
-        if (current is { stopped: false }) throw new InvalidOperationException("A phone host is already running; Stop it first.");
+        if (current != null) throw new InvalidOperationException("A phone host is already running; Stop it first.");
         var host = current = new Host(Path.GetFullPath(dataFolder), log ?? Console.Out);
         try
         {
             host.loop.Invoke(host.Boot);
             host.Settle(0);
+            return host;
         }
         catch
         {
             host.Stop();
             throw;
         }
-        return host;
     }
 
     void Boot()
     {
-        // 1. Before any BindableObject exists: they capture the dispatcher of their thread.
+        // Before any BindableObject exists: each captures the dispatcher of its thread.
         DispatcherProvider.SetCurrent(new LoopDispatcherProvider(loop, new LoopDispatcher(loop)));
-        // 2. Device services into the Essentials statics.
         DeviceServices.Install(DataFolder, typeof(MauiAppOnlineBooking.MauiProgram).Assembly, Record);
-        // 3. The app's own start, on this thread (its Build() ties MainThread to it).
-        var mauiApp = MauiAppOnlineBooking.MauiProgram.CreateMauiApp();
-        context = new MauiContext(new DialogServices(mauiApp.Services, new()
+        var mauiApp = MauiAppOnlineBooking.MauiProgram.CreateMauiApp(); // on this thread: MainThread is this one
+        var context = new MauiContext(new DialogServices(mauiApp.Services, new()
         {
             [(typeof(Func<Page, AlertArguments, Task<bool>>), "Microsoft.Maui.Controls.DisplayAlert")] =
-                new Func<Page, AlertArguments, Task<bool>>((_, a) => ShowAlert(a)),
+                new Func<Page, AlertArguments, Task<bool>>((_, a) =>
+                    Show("alert", a.Title, a.Message, [a.Accept, a.Cancel], answer => a.Accept != null && Same(answer, a.Accept))),
             [(typeof(Func<Page, ActionSheetArguments, Task<string>>), "Microsoft.Maui.Controls.DisplayActionSheet")] =
-                new Func<Page, ActionSheetArguments, Task<string>>((_, a) => ShowActionSheet(a)),
+                new Func<Page, ActionSheetArguments, Task<string>>((_, a) =>
+                    Show("action sheet", a.Title, null, [a.Destruction, .. a.Buttons, a.Cancel], answer => answer)),
             [(typeof(Func<Page, PromptArguments, Task<string>>), "Microsoft.Maui.Controls.DisplayPrompt")] =
-                new Func<Page, PromptArguments, Task<string>>((_, a) => ShowPrompt(a)),
+                new Func<Page, PromptArguments, Task<string>>((_, a) =>
+                    Show("prompt", a.Title, a.Message, [a.Accept, a.Cancel], answer => Same(answer, a.Cancel) ? null! : answer)),
         }));
         var app = (Application)mauiApp.Services.GetRequiredService<IApplication>(); // App() runs here
         app.Handler = new StubHandler(context, command =>
         {
-            if (command == "Terminate") // Application.Quit()
-            {
-                Log.WriteLine("[phone] the app quit");
-                loop.End();
-            }
+            if (command != "Terminate") return; // Application.Quit()
+            Log.WriteLine("[phone] the app quit");
+            loop.End();
         });
         window = (Window)((IApplication)app).CreateWindow(new ActivationState(context));
         window.Handler = new StubHandler(context);
-        // Window.Page needs a handler (again after each MainPage change) for alerts to be shown.
+        // Window.Page needs a handler, again after each MainPage change, for alerts to be shown.
         window.PropertyChanging += (_, e) => { if (e.PropertyName == "Page" && window.Page != null) window.Page.Handler = null; };
         window.PropertyChanged += (_, e) => { if (e.PropertyName == "Page" && window.Page != null) window.Page.Handler ??= new StubHandler(context); };
-        // Platform-enabled pages show their alerts at once; StartPage's alerts from inside App() are
-        // parked by MAUI and shown at its first NavigatedTo (which the stub handlers bring about).
+        // Platform-enabled pages show alerts at once. StartPage's alerts from inside App() are parked
+        // by MAUI until its first NavigatedTo, which the stub handlers bring about.
         window.DescendantAdded += (_, e) => { if (e.Element is Page p) p.IsPlatformEnabled = true; };
         foreach (var page in Descendants(window).OfType<Page>()) page.IsPlatformEnabled = true;
         window.Page!.Handler = new StubHandler(context);
-        ((IWindow)window).Created();   // -> OnStart
+        ((IWindow)window).Created(); // OnStart
         ((IWindow)window).Activated();
     }
 
-    /// <summary>Stops the app (its UI thread ends); safe to call twice. The next Start gets a new app.</summary>
+    /// <summary>Ends the app and its UI thread; safe to call twice. The next Start boots a new app.</summary>
     public void Stop()
     {
         if (stopped) return;
@@ -141,7 +136,6 @@ public sealed partial class Host : IDisposable
     /// <summary>Runs the action on the app's UI thread and waits for it.</summary>
     public void Do(Action action) => loop.Invoke(action);
 
-    /// <summary>Runs the function on the app's UI thread and returns its result.</summary>
     public T Do<T>(Func<T> function)
     {
         T result = default!;
@@ -150,15 +144,15 @@ public sealed partial class Host : IDisposable
     }
 
     /// <summary>
-    /// Waits until the app is idle: the UI queue quiet, the app's async handlers done (or waiting for
-    /// an alert answer, or unchanged for 2.5 s, as a countdown), and a Shell tab's page created as
-    /// the platform would. Inputs wait only for the handlers they started.
+    /// Waits until the app is idle: UI queue quiet, the app's async handlers done (or waiting for an
+    /// answer, or unchanged for 2.5 s, as a countdown), a Shell tab's page created as a platform
+    /// would. Inputs wait only for the handlers they started.
     /// </summary>
     public void Settle() => Settle(0);
 
-    void Settle(int baseline, int timeoutMs = 30000)
+    void Settle(int baseline)
     {
-        long deadline = Environment.TickCount64 + timeoutMs;
+        long deadline = Environment.TickCount64 + 30000;
         while (!Ended)
         {
             loop.WaitForIdle(baseline, () => CurrentAlert != null, deadline);
@@ -168,16 +162,12 @@ public sealed partial class Host : IDisposable
 
     bool CreateShellPage()
     {
-        if (window.Page is Shell shell && shell.CurrentItem?.CurrentItem?.CurrentItem is IShellContentController content
-            && content.Page == null)
-        {
-            content.GetOrCreateContent();
-            return true;
-        }
-        return false;
+        if (window.Page is not Shell { CurrentItem.CurrentItem.CurrentItem: IShellContentController { Page: null } content })
+            return false;
+        content.GetOrCreateContent();
+        return true;
     }
 
-    /// <summary>Does the input on the UI thread, then waits until the app is idle again.</summary>
     void Input(Action action)
     {
         if (Ended) throw new InvalidOperationException("The app is not running.");
@@ -186,7 +176,7 @@ public sealed partial class Host : IDisposable
         Settle(baseline);
     }
 
-    /// <summary>Waits the given seconds (timers and countdowns run), then until idle.</summary>
+    /// <summary>Lets the given seconds pass (countdowns run), then waits until idle.</summary>
     public void Wait(double seconds)
     {
         int baseline = loop.Operations;
@@ -199,8 +189,6 @@ public sealed partial class Host : IDisposable
         lock (opened) opened.Add(what);
         Log.WriteLine(what);
     }
-
-    // ---- alerts -------------------------------------------------------------------------------
 
     Task<T> Show<T>(string kind, string? title, string? message, List<string?> buttons, Func<string, T> result)
     {
@@ -217,53 +205,33 @@ public sealed partial class Host : IDisposable
         return tcs.Task;
     }
 
-    Task<bool> ShowAlert(AlertArguments a) =>
-        Show("alert", a.Title, a.Message, [a.Accept, a.Cancel], answer => a.Accept != null && Same(answer, a.Accept));
-
-    Task<string> ShowActionSheet(ActionSheetArguments a) =>
-        Show("action sheet", a.Title, null, [a.Destruction, .. a.Buttons, a.Cancel], answer => answer);
-
-    Task<string> ShowPrompt(PromptArguments a) =>
-        Show("prompt", a.Title, a.Message, [a.Accept, a.Cancel], answer => Same(answer, a.Cancel) ? null! : answer);
-
-    /// <summary>
-    /// Presses a button of the alert on screen (any text answers a prompt; its Cancel button cancels).
-    /// </summary>
+    /// <summary>Presses a button of the alert on screen; any other text answers a prompt.</summary>
     public void Answer(string button) => Input(() =>
     {
         var alert = CurrentAlert ?? throw new InvalidOperationException("No alert is open.");
         var pressed = alert.Buttons.FirstOrDefault(b => Same(b, button));
         if (pressed == null && alert.Kind != "prompt")
-            throw new InvalidOperationException($"The {alert.Kind} has no button \"{button}\"; it has: {string.Join(", ", alert.Buttons)}.");
+            throw new InvalidOperationException($"The {alert.Kind} has no button \"{button}\": {string.Join(", ", alert.Buttons)}.");
         alert.Complete(pressed ?? button);
     });
 
     static bool Same(string? a, string? b) => string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);
 
-    // ---- input --------------------------------------------------------------------------------
-
-    [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "SendTapped")]
-    static extern void SendTapped(TapGestureRecognizer recognizer, View sender, Func<IElement?, Microsoft.Maui.Graphics.Point?>? getPosition);
-
-    // Each input names its element by its number on the screen, or by x:Name, else by its text.
+    // Input names its element by its number on the screen, else by x:Name, else by its text.
 
     /// <summary>Taps a button, image button, tap gesture, check box or Shell tab.</summary>
     public void Tap(int n) => Touch(n, Press);
     public void Tap(string nameOrText) => Touch(nameOrText, Press);
     public void TapText(string text) => Touch(text, Press);
-
     /// <summary>Ticks or unticks a check box.</summary>
     public void Check(int n) => Touch(n, Tick);
     public void Check(string nameOrText) => Touch(nameOrText, Tick);
-
-    /// <summary>Types into an entry or editor (replacing its text, as a user who clears it first).</summary>
+    /// <summary>Types into an entry (replacing its text, as a user who clears it first).</summary>
     public void Type(int n, string text) => Touch(n, e => Enter(e, text));
     public void Type(string nameOrText, string text) => Touch(nameOrText, e => Enter(e, text));
-
     /// <summary>Picks a picker's item by its text (exact, else the first that contains it).</summary>
     public void Pick(int n, string item) => Touch(n, e => Choose(e, item));
     public void Pick(string nameOrText, string item) => Touch(nameOrText, e => Choose(e, item));
-
     /// <summary>Sets a date picker to a date written dd/MM/yyyy.</summary>
     public void Date(int n, string date) => Touch(n, e => SetDate(e, date));
     public void Date(string nameOrText, string date) => Touch(nameOrText, e => SetDate(e, date));
@@ -278,6 +246,9 @@ public sealed partial class Host : IDisposable
             act(element);
         });
     }
+
+    [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "SendTapped")]
+    static extern void SendTapped(TapGestureRecognizer recognizer, View sender, Func<IElement?, Microsoft.Maui.Graphics.Point?>? position);
 
     void Press(Element element)
     {
@@ -308,8 +279,7 @@ public sealed partial class Host : IDisposable
         var items = picker.Items.ToList();
         int index = items.FindIndex(i => Same(i, item));
         if (index < 0) index = items.FindIndex(i => i.Contains(item, StringComparison.OrdinalIgnoreCase));
-        picker.SelectedIndex = index >= 0 ? index
-            : throw new InvalidOperationException($"No item \"{item}\"; the items are: {string.Join(", ", items)}.");
+        picker.SelectedIndex = index >= 0 ? index : throw new InvalidOperationException($"No item \"{item}\" in: {string.Join(", ", items)}.");
     }
 
     static void SetDate(Element element, string date)
@@ -321,11 +291,11 @@ public sealed partial class Host : IDisposable
         picker.Date = day;
     }
 
-    /// <summary>Pulls to refresh: the first refresh view on the page on top.</summary>
+    /// <summary>Pulls to refresh the first refresh view of the page on top.</summary>
     public void Refresh() => Input(() =>
     {
         NoAlert();
-        var view = Visible(TopPage()).OfType<RefreshView>().FirstOrDefault(r => r.IsEnabled && r.IsRefreshEnabled)
+        var view = Visible(TopPage()!).OfType<RefreshView>().FirstOrDefault(r => r.IsEnabled && r.IsRefreshEnabled)
             ?? throw new InvalidOperationException("Nothing on this page can be pulled to refresh.");
         view.IsRefreshing = true;
     });

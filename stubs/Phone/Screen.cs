@@ -34,16 +34,13 @@ public sealed partial class Host
     /// <summary>The screen as text: header line, page elements, Shell tabs, popups, then the alert.</summary>
     public string Screen() => Ended ? "(the app is not running)" : Do(() => Render().Text);
 
-    /// <summary>The current number of the touchable with this x:Name, else with this text.</summary>
-    public int Number(string nameOrText) => Do(() => Render().Touchables.IndexOf(Touchable(nameOrText)) + 1);
-
     /// <summary>An element of the page on top (or its title view or an open popup) by x:Name, visible or not.</summary>
     public T? Find<T>(string name) where T : Element => Do(() =>
         Roots().SelectMany(Descendants).OfType<T>().FirstOrDefault(e => e.StyleId == name || e.AutomationId == name));
 
     /// <summary>The texts of the visible labels, buttons and entries of the screen, in order.</summary>
     public IReadOnlyList<string> Texts() => Do(() =>
-        Roots().SelectMany(Visible).Select(TextOf).Where(t => !string.IsNullOrEmpty(t)).ToList()!);
+        Roots().SelectMany(Visible).Select(TextOf).Where(t => !string.IsNullOrEmpty(t)).Select(t => t!).ToList());
 
     // By number on the screen, else by x:Name, else by text (exact, then contained).
     Element Touchable(object target) => Do(() =>

@@ -89,19 +89,8 @@ sealed class UiLoop : SynchronizationContext
 sealed class LoopDispatcher(UiLoop loop) : IDispatcher
 {
     public bool IsDispatchRequired => !loop.OnUiThread;
-
-    public bool Dispatch(Action action)
-    {
-        loop.Post(_ => action(), null);
-        return true;
-    }
-
-    public bool DispatchDelayed(TimeSpan delay, Action action)
-    {
-        Task.Delay(delay).ContinueWith(_ => loop.Post(_ => action(), null));
-        return true;
-    }
-
+    public bool Dispatch(Action action) { loop.Post(_ => action(), null); return true; }
+    public bool DispatchDelayed(TimeSpan delay, Action action) { Task.Delay(delay).ContinueWith(_ => Dispatch(action)); return true; }
     public IDispatcherTimer CreateTimer() => new LoopTimer(loop);
 }
 
@@ -113,18 +102,8 @@ sealed class LoopTimer(UiLoop loop) : IDispatcherTimer
     public bool IsRunning { get; private set; }
     public event EventHandler? Tick;
 
-    public void Start()
-    {
-        if (IsRunning) return;
-        IsRunning = true;
-        Next(++generation);
-    }
-
-    public void Stop()
-    {
-        IsRunning = false;
-        generation++;
-    }
+    public void Start() { if (!IsRunning) { IsRunning = true; Next(++generation); } }
+    public void Stop() { IsRunning = false; generation++; }
 
     void Next(int gen) => Task.Delay(Interval).ContinueWith(_ => loop.Post(_ =>
     {
