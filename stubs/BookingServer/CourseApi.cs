@@ -13,6 +13,7 @@ public static partial class Server
     const string Png = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==";
 
     static Course C(HttpContext ctx) => Seed.Find(ctx.Request.RouteValues["cb"] as string);
+    static string Day(DateTime t) => t.ToString("dd/MM/yyyy", Inv);
     static string Tee(DateTime t) => t.ToString("dd/MM/yyyy HH:mm", Inv);
     static string Stamp(DateTime t) => t.ToString("yyyy-MM-dd HH:mm", Inv);
     static string Money(decimal m) => m.ToString("0.##", Inv);
@@ -61,6 +62,7 @@ public static partial class Server
         api.MapGet("/WSInfoPriceRegular", (HttpContext ctx) => Json(PriceInfo(C(ctx), Q(ctx, "date"), false)));
         api.MapGet("/WSInfoPricePromotion", (HttpContext ctx) => Json(PriceInfo(C(ctx), Q(ctx, "date"), true)));
 
+        // Golfer types for the date and time; golfer_name reads "Visitor (3,200 THB)", the app keeps what is before " (".
         api.MapGet("/WSPriceDateTime", (HttpContext ctx) =>
         {
             var c = C(ctx);
@@ -68,7 +70,7 @@ public static partial class Server
             if (!TryDate(Q(ctx, "date"), out var d) || !TimeSpan.TryParseExact(hhmm, "hhmm", Inv, out var t)) return Json(Array.Empty<object>());
             return Json(c.Types.Where(x => Price(x, d + t) != null).Select(x => new
             {
-                golfer_id = x.Id, golfer_name = x.Name, golfer_verify = x.Verify ? "Y" : "N", golfer_verify_data = x.Verify ? "member_id" : "",
+                golfer_id = x.Id, golfer_name = $"{x.Name} ({Price(x, d + t).Value.ToString("#,##0", Inv)} THB)", golfer_verify = x.Verify ? "Y" : "N", golfer_verify_data = x.Verify ? "member_id" : "",
                 golfer_verify_child = "N", price = Price(x, d + t).Value, golfer_min = c.Min, golfer_max = c.Max,
             }));
         });
@@ -79,118 +81,91 @@ public static partial class Server
         {
             var c = C(ctx);
             if (!TryDate(Q(ctx, "date"), out var day)) return Json(Array.Empty<object>());
-            lock (s)
+            bool moving = Q(ctx, "itemcode") != "";
+            var (_, item) = Find(s, c, Q(ctx, "booking_number"), Q(ctx, "itemcode"), Q(ctx, "ms_individual_qid"));
+            var w = item == null ? default : s.MoveWindow(item);
+            return Json(Slots(c, day).Select(x => new
             {
-                bool moving = Q(ctx, "itemcode") != "";
-                var (_, item) = Find(s, c, Q(ctx, "booking_number"), Q(ctx, "itemcode"), Q(ctx, "ms_individual_qid"));
-                var w = item == null ? default : s.MoveWindow(item);
-                return Json(Slots(c, day).Select(x => new
-                {
-                    qid = x.Qid, datetime = Tee(x.At), teeoff = x.At.ToString("HH:mm", Inv), course = x.Sub,
-                    book_status = !moving ? s.SlotStatus(c, x.Qid, x.At, c.Min)
-                        : item == null || !s.Changeable(item) || x.Qid == item.Qid || x.At.Date < w.From || x.At.Date > w.To ? "N"
-                        : s.SlotStatus(c, x.Qid, x.At, item.Golfers.Count, item),
-                }));
-            }
+                qid = x.Qid, datetime = Tee(x.At), teeoff = x.At.ToString("HH:mm", Inv), course = x.Sub,
+                book_status = !moving ? s.SlotStatus(c, x.Qid, x.At, c.Min)
+                    : item == null || !s.Changeable(item) || x.Qid == item.Qid || x.At.Date < w.From || x.At.Date > w.To ? "N"
+                    : s.SlotStatus(c, x.Qid, x.At, item.Golfers.Count, item),
+            }));
         });
 
         api.MapPost("/WSBookTime", (HttpContext ctx, List<BookBody> rows) =>
         {
-            lock (s)
-            {
-                var (b, error) = Book(s, C(ctx), rows);
-                return Json(new { voucher = b?.Voucher ?? "", success = b == null ? "" : "Booked, please pay within 20 minutes", error });
-            }
+            var (b, error) = Book(s, C(ctx), rows);
+            return Json(new { voucher = b?.Voucher ?? "", success = b == null ? "" : "Booked, please pay within 20 minutes", error });
         });
 
         api.MapGet("/WSBookTimeGetVoucher", (HttpContext ctx) =>
         {
-            lock (s)
-            {
-                var b = s.All.FirstOrDefault(x => x.Voucher == Q(ctx, "voucher") && x.Course == C(ctx).Id);
-                return Json(b?.Items.OrderBy(i => i.Cancelled).Select(i => BookRow(b, i, true)));
-            }
+            var b = s.All.FirstOrDefault(x => x.Voucher == Q(ctx, "voucher") && x.Course == C(ctx).Id);
+            return Json(b?.Items.OrderBy(i => i.Cancelled).Select(i => BookRow(b, i, true)));
         });
 
         api.MapGet("/WSBookTimeGetRegister", (HttpContext ctx) =>
-        {
-            lock (s)
-                return Json(s.All.Where(b => b.Course == C(ctx).Id && b.RegisterQid == Q(ctx, "register_qid")).OrderByDescending(b => b.Created)
-                    .SelectMany(b => b.Items.Select(i => BookRow(b, i, false))));
-        });
+            Json(s.All.Where(b => b.Course == C(ctx).Id && b.RegisterQid == Q(ctx, "register_qid")).OrderByDescending(b => b.Created)
+                .SelectMany(b => b.Items.Select(i => BookRow(b, i, false)))));
 
         api.MapGet("/WSBookDetailItemcode", (HttpContext ctx) =>
         {
-            lock (s)
+            var (b, i) = Find(s, C(ctx), Q(ctx, "voucher"), Q(ctx, "itemcode"), null);
+            if (i == null) return Json(Array.Empty<object>());
+            var ok = s.Changeable(i) ? "y" : "n";
+            var dtl = i.Cancelled ? "Cancelled" : ok == "y" ? "Can be moved or cancelled until " + Tee(i.At.AddHours(-Seed.CutoffHours)) : "Can no longer be moved or cancelled";
+            return Json(i.Golfers.Select(g => new
             {
-                var (b, i) = Find(s, C(ctx), Q(ctx, "voucher"), Q(ctx, "itemcode"), null);
-                if (i == null) return Json(Array.Empty<object>());
-                var ok = s.Changeable(i) ? "y" : "n";
-                var dtl = i.Cancelled ? "Cancelled" : ok == "y" ? "Can be moved or cancelled until " + Tee(i.At.AddHours(-Seed.CutoffHours)) : "Can no longer be moved or cancelled";
-                return Json(i.Golfers.Select(g => new
-                {
-                    qid = i.Qid, teetime = Tee(i.At), course = i.Qid[5..6], golfer_id = g.Type, golfer_name = g.Name, member_id = g.MemberId,
-                    price = g.Price, move_status = ok, cancel_status = ok, cancel_dtl = dtl, remark = b.Remark,
-                }));
-            }
+                qid = i.Qid, teetime = Tee(i.At), course = i.Qid[5..6], golfer_id = g.Type, golfer_name = g.Name, member_id = g.MemberId,
+                price = g.Price, move_status = ok, cancel_status = ok, cancel_dtl = dtl, remark = b.Remark,
+            }));
         });
 
         api.MapGet("/WSMoveCancelCondition", (HttpContext ctx) =>
         {
-            lock (s)
-            {
-                var (_, i) = Find(s, C(ctx), Q(ctx, "booking_number"), Q(ctx, "itemcode"), Q(ctx, "ms_individual_qid"));
-                if (i == null || !s.Changeable(i)) return Json(Rt(error: "This tee time can no longer be moved or cancelled"));
-                var (from, to) = s.MoveWindow(i);
-                return Json(Rt($"<p>A tee time can be moved or cancelled until {Seed.CutoffHours} hours before it starts.</p>" +
-                    $"<p>It can be moved to a free tee time from {from:dd/MM/yyyy} to {to:dd/MM/yyyy} for the same golfers.</p>" +
-                    "<p>A cancelled tee time is refunded to the card or account it was paid from.</p>", "", $"{from:dd/MM/yyyy}-{to:dd/MM/yyyy}"));
-            }
+            var (_, i) = Find(s, C(ctx), Q(ctx, "booking_number"), Q(ctx, "itemcode"), Q(ctx, "ms_individual_qid"));
+            if (i == null || !s.Changeable(i)) return Json(Rt(error: "This tee time can no longer be moved or cancelled"));
+            var (from, to) = s.MoveWindow(i);
+            return Json(Rt($"<p>A tee time can be moved or cancelled until {Seed.CutoffHours} hours before it starts.</p>" +
+                $"<p>It can be moved to a free tee time from {Day(from)} to {Day(to)} for the same golfers.</p>" +
+                "<p>A cancelled tee time is refunded to the card or account it was paid from.</p>", "", $"{Day(from)}-{Day(to)}"));
         });
 
         api.MapPost("/WSBookCancel", (HttpContext ctx, ChangeBody m) =>
         {
-            lock (s)
-            {
-                var (_, i) = Find(s, C(ctx), m?.booking_number, m?.itemcode, m?.individual_qid ?? "");
-                if (i == null || i.Cancelled) return Json(Rt(error: "Booking not found"));
-                if (!s.Changeable(i)) return Json(Rt(error: $"It cannot be cancelled less than {Seed.CutoffHours} hours before the tee time"));
-                i.Cancelled = true;
-                return Json(Rt("Your tee time has been cancelled"));
-            }
+            var (_, i) = Find(s, C(ctx), m?.booking_number, m?.itemcode, m?.individual_qid ?? "");
+            if (i == null || i.Cancelled) return Json(Rt(error: "Booking not found"));
+            if (!s.Changeable(i)) return Json(Rt(error: $"It cannot be cancelled less than {Seed.CutoffHours} hours before the tee time"));
+            i.Cancelled = true;
+            return Json(Rt("Your tee time has been cancelled"));
         });
 
         api.MapPost("/WSMoveTeetime", (HttpContext ctx, ChangeBody m) =>
         {
-            lock (s)
-            {
-                var c = C(ctx);
-                var (_, i) = Find(s, c, m?.booking_number, m?.itemcode_old, m?.individual_qid ?? "");
-                if (i == null || i.Cancelled) return Json(Rt(error: "Booking not found"));
-                if (!s.Changeable(i)) return Json(Rt(error: $"It cannot be moved less than {Seed.CutoffHours} hours before the tee time"));
-                var (from, to) = s.MoveWindow(i);
-                if (!TryQid(c, m.itemcode_new, out var at) || at.Date < from || at.Date > to || m.itemcode_new == i.Qid)
-                    return Json(Rt(error: $"Choose a tee time from {from:dd/MM/yyyy} to {to:dd/MM/yyyy}"));
-                if (s.SlotStatus(c, m.itemcode_new, at, i.Golfers.Count, i) == "N") return Json(Rt(error: "That tee time is no longer available"));
-                (i.Qid, i.Moved) = (m.itemcode_new, true);
-                return Json(Rt("Tee time moved to " + Tee(at)));
-            }
+            var c = C(ctx);
+            var (_, i) = Find(s, c, m?.booking_number, m?.itemcode_old, m?.individual_qid ?? "");
+            if (i == null || i.Cancelled) return Json(Rt(error: "Booking not found"));
+            if (!s.Changeable(i)) return Json(Rt(error: $"It cannot be moved less than {Seed.CutoffHours} hours before the tee time"));
+            var (from, to) = s.MoveWindow(i);
+            if (!TryQid(c, m.itemcode_new, out var at) || at.Date < from || at.Date > to || m.itemcode_new == i.Qid)
+                return Json(Rt(error: $"Choose a tee time from {Day(from)} to {Day(to)}"));
+            if (s.SlotStatus(c, m.itemcode_new, at, i.Golfers.Count, i) == "N") return Json(Rt(error: "That tee time is no longer available"));
+            (i.Qid, i.Moved) = (m.itemcode_new, true);
+            return Json(Rt("Tee time moved to " + Tee(at)));
         });
 
         // The payment page (billing stand-in): shows the voucher and amount, records the chosen method, never marks paid.
         g.MapGet("/pay", (HttpContext ctx) =>
         {
-            lock (s)
-            {
-                var b = s.All.FirstOrDefault(x => x.Voucher == Q(ctx, "voucher") && x.Course == C(ctx).Id);
-                if (b == null) return Results.Content("<html><body><h1>Unknown voucher</h1></body></html>", "text/html", null, 404);
-                if (!b.Paid && Q(ctx, "payment_type") is "cr" or "qr") b.PaymentType = Q(ctx, "payment_type");
-                var lines = string.Concat(b.Items.Where(i => !i.Cancelled).Select(i =>
-                    $"<li>{Tee(i.At)} course {i.Qid[5]}: {i.Golfers.Count} golfers, {i.Golfers.Sum(x => x.Price):#,##0.00} THB</li>"));
-                return Results.Content($"<html><body><h1>{C(ctx).Name}: payment</h1><p>Voucher {b.Voucher}</p><ul>{lines}</ul>" +
-                    $"<p>Amount {b.Amount:#,##0.00} THB by {PayName(b.PaymentType)}</p><p>Status: {(b.Paid ? "Paid" : "Waiting for payment")}</p>" +
-                    "<p>This page stands in for the payment provider: it takes no payment.</p></body></html>", "text/html");
-            }
+            var b = s.All.FirstOrDefault(x => x.Voucher == Q(ctx, "voucher") && x.Course == C(ctx).Id);
+            if (b == null) return Results.Content("<html><body><h1>Unknown voucher</h1></body></html>", "text/html", null, 404);
+            if (!b.Paid && Q(ctx, "payment_type") is "cr" or "qr") b.PaymentType = Q(ctx, "payment_type");
+            var lines = string.Concat(b.Items.Where(i => !i.Cancelled).Select(i =>
+                $"<li>{Tee(i.At)} course {i.Qid[5]}: {i.Golfers.Count} golfers, {i.Golfers.Sum(x => x.Price).ToString("#,##0.00", Inv)} THB</li>"));
+            return Results.Content($"<html><body><h1>{C(ctx).Name}: payment</h1><p>Voucher {b.Voucher}</p><ul>{lines}</ul>" +
+                $"<p>Amount {b.Amount.ToString("#,##0.00", Inv)} THB by {PayName(b.PaymentType)}</p><p>Status: {(b.Paid ? "Paid" : "Waiting for payment")}</p>" +
+                "<p>This page stands in for the payment provider: it takes no payment.</p></body></html>", "text/html");
         });
     }
 
@@ -232,7 +207,7 @@ public static partial class Server
                 if (t == null || Price(t, at) == null) return (null, $"Golfer type {Clean(r.golfer_id)} cannot play at {Tee(at)}");
                 if (t.Verify && !c.Members.ContainsKey(r.member_id ?? "")) return (null, $"Member id {Clean(r.member_id)} is not known");
                 if (t.Verify && item.Golfers.Any(x => x.MemberId == r.member_id)) return (null, $"Member id {r.member_id} is there twice");
-                item.Golfers.Add(new Golfer { Type = t.Id, Name = Clean(r.golfer_name) is "" ? t.Name : Clean(r.golfer_name), MemberId = t.Verify ? r.member_id : "", Price = Price(t, at).Value });
+                item.Golfers.Add(new Golfer { Type = t.Id, Name = t.Name, MemberId = t.Verify ? r.member_id : "", Price = Price(t, at).Value });
             }
             b.Items.Add(item);
         }

@@ -35,8 +35,12 @@ namespace BookingServer
                 return next(ctx);
             });
             app.UseRouting();
-            MapFixed(app.MapGroup("/app_root/api"), app.State());
-            MapCourse(app.MapGroup("/course/{cb}"), app.State());
+            var s = app.State();
+            // One request at a time works on the state (the handlers are synchronous).
+            EndpointFilterDelegate Locked(EndpointFilterFactoryContext _, EndpointFilterDelegate next) =>
+                ic => { lock (s) return ValueTask.FromResult(next(ic).AsTask().GetAwaiter().GetResult()); };
+            MapFixed(app.MapGroup("/app_root/api").AddEndpointFilterFactory(Locked), s);
+            MapCourse(app.MapGroup("/course/{cb}").AddEndpointFilterFactory(Locked), s);
             app.StartAsync().GetAwaiter().GetResult();
             return app;
         }
@@ -74,7 +78,7 @@ namespace BookingServer
                 return Str(ip == null ? "" : (ip.IsIPv4MappedToIPv6 ? ip.MapToIPv4() : ip).ToString());
             });
             api.MapGet("/CheckConnect", () => Str("1"));
-            api.MapGet("/CheckVersion", () => { lock (s) return Json(Rt(s.UpdateMode, "", s.LatestVersion)); });
+            api.MapGet("/CheckVersion", () => Json(Rt(s.UpdateMode, "", s.LatestVersion)));
             api.MapGet("/MSGetPolicy", () => Str(Seed.Policy));
             api.MapGet("/MSNationalityGet", () => Json(Seed.Nationalities.Select(n => new { name = n })));
 
@@ -97,35 +101,29 @@ namespace BookingServer
                 var email = (b?.email ?? "").Trim();
                 if (!IsEmail(email)) return Json(Rt(error: "Invalid e-mail address"));
                 var code = Random.Shared.Next(0, 1000000).ToString("000000");
-                lock (s) s.Otps[email] = (code, s.Clock().AddMinutes(Seed.OtpMinutes));
+                s.Otps[email] = (code, s.Clock().AddMinutes(Seed.OtpMinutes));
                 Console.WriteLine($"mail to {email}: code {code}");
                 return Json(Rt("The code has been sent to " + email));
             });
 
             api.MapPost("/RTCheckOtp", (OtpBody b) =>
             {
-                lock (s)
-                {
-                    var email = (b?.email ?? "").Trim();
-                    if (!s.Otps.TryGetValue(email, out var o) || o.Code != b.code) return Json(Rt(error: "The code is not correct"));
-                    if (o.Until <= s.Clock()) return Json(Rt(error: "The code has expired, please ask for a new one"));
-                    s.Otps.Remove(email);
-                    var r = s.RegByEmail(email) ?? s.NewReg(email);
-                    return Json(Rt("OK", "", r.Qid));
-                }
+                var email = (b?.email ?? "").Trim();
+                if (!s.Otps.TryGetValue(email, out var o) || o.Code != b?.code) return Json(Rt(error: "The code is not correct"));
+                if (o.Until <= s.Clock()) return Json(Rt(error: "The code has expired, please ask for a new one"));
+                s.Otps.Remove(email);
+                var r = s.RegByEmail(email) ?? s.NewReg(email);
+                return Json(Rt("OK", "", r.Qid));
             });
 
             api.MapGet("/RTRegister", (HttpContext ctx) =>
             {
-                lock (s)
+                var r = s.Regs.GetValueOrDefault(Q(ctx, "qid")) ?? new Registration { Email = "" };
+                return Json(new
                 {
-                    var r = s.Regs.GetValueOrDefault(Q(ctx, "qid")) ?? new Registration { Email = "" };
-                    return Json(new
-                    {
-                        pin_password = r.Pin, firstName = r.FirstName, lastName = r.LastName, title = r.Title,
-                        email = r.Email, mobilePhone = r.MobilePhone, nationality = r.Nationality,
-                    });
-                }
+                    pin_password = r.Pin, firstName = r.FirstName, lastName = r.LastName, title = r.Title,
+                    email = r.Email, mobilePhone = r.MobilePhone, nationality = r.Nationality,
+                });
             });
 
             api.MapPost("/RTRegister", (RegisterBody b) =>
@@ -135,36 +133,27 @@ namespace BookingServer
                     .FirstOrDefault(x => Clean(x.Item2) == "");
                 if (f.Item1 != null) return Json(Rt(error: "Please fill in the " + f.Item1));
                 if (!Seed.Nationalities.Contains(b.nationality)) return Json(Rt(error: "Please choose a nationality"));
-                lock (s)
-                {
-                    var r = s.RegByEmail(b.email.Trim()) ?? s.NewReg(b.email.Trim());
-                    bool made = r.FirstName != "";
-                    (r.Title, r.FirstName, r.LastName, r.Nationality, r.MobilePhone) =
-                        (Clean(b.title), Clean(b.firstName), Clean(b.lastName), b.nationality, Clean(b.mobilePhone));
-                    if (r.Pin == "") r.Pin = "PIN" + Random.Shared.Next(100000, 1000000);
-                    return Json(Rt(made ? "Profile updated" : "Profile created", "", r.Qid));
-                }
+                var r = s.RegByEmail(b.email.Trim()) ?? s.NewReg(b.email.Trim());
+                bool made = r.FirstName != "";
+                (r.Title, r.FirstName, r.LastName, r.Nationality, r.MobilePhone) =
+                    (Clean(b.title), Clean(b.firstName), Clean(b.lastName), b.nationality, Clean(b.mobilePhone));
+                if (r.Pin == "") r.Pin = "PIN" + Random.Shared.Next(100000, 1000000);
+                return Json(Rt(made ? "Profile updated" : "Profile created", "", r.Qid));
             });
 
             api.MapPost("/RTRegisterRemove", (RemoveBody b) =>
             {
-                lock (s)
-                {
-                    var r = s.Regs.GetValueOrDefault(b?.qid ?? "");
-                    if (r == null || !string.Equals(r.Email, b.email?.Trim(), StringComparison.OrdinalIgnoreCase))
-                        return Json(Rt(error: "Account not found"));
-                    s.Regs.Remove(r.Qid);
-                    return Json(Rt());
-                }
+                var r = s.Regs.GetValueOrDefault(b?.qid ?? "");
+                if (r == null || !string.Equals(r.Email, b.email?.Trim(), StringComparison.OrdinalIgnoreCase))
+                    return Json(Rt(error: "Account not found"));
+                s.Regs.Remove(r.Qid);
+                return Json(Rt());
             });
 
             api.MapGet("/MSIndividualFavoriteGetCourse", (HttpContext ctx) =>
             {
-                lock (s)
-                {
-                    var fav = s.Regs.GetValueOrDefault(Q(ctx, "ms_individual_qid"))?.Favourites.Contains(Seed.Find(Q(ctx, "ms_golf_course_id"))?.Id ?? "") == true;
-                    return fav ? Json(Rt("Favourite")) : Json(Rt(error: "Not a favourite"), 404);
-                }
+                var fav = s.Regs.GetValueOrDefault(Q(ctx, "ms_individual_qid"))?.Favourites.Contains(Seed.Find(Q(ctx, "ms_golf_course_id"))?.Id ?? "") == true;
+                return fav ? Json(Rt("Favourite")) : Json(Rt(error: "Not a favourite"), 404);
             });
 
             api.MapPost("/MSIndividualFavorite", (FavouriteBody b) => Favourite(s, b?.ms_individual_qid, b?.ms_golf_course_id, true));
@@ -173,14 +162,11 @@ namespace BookingServer
 
         static IResult Favourite(BookingState s, string qid, string course, bool add)
         {
-            lock (s)
-            {
-                var r = s.Regs.GetValueOrDefault(qid ?? "");
-                var c = Seed.Find(course);
-                if (r == null || c == null) return Json(Rt(error: "Unknown account or golf course"));
-                if (add) r.Favourites.Add(c.Id); else r.Favourites.Remove(c.Id);
-                return Json(Rt(add ? "Added to favourites" : "Removed from favourites"));
-            }
+            var r = s.Regs.GetValueOrDefault(qid ?? "");
+            var c = Seed.Find(course);
+            if (r == null || c == null) return Json(Rt(error: "Unknown account or golf course"));
+            if (add) r.Favourites.Add(c.Id); else r.Favourites.Remove(c.Id);
+            return Json(Rt(add ? "Added to favourites" : "Removed from favourites"));
         }
     }
 }
