@@ -55,8 +55,9 @@ public class BookingState
     public string LatestVersion { get; set; } = "1.0";
     /// <summary>F, U, P or S: what CheckVersion tells an app whose version is not LatestVersion.</summary>
     public string UpdateMode { get; set; } = "P";
-    /// <summary>IndividualMaximumBook: tee times a user may hold per day.</summary>
+    /// <summary>IndividualMaximumBook: tee times a user may hold per day at one course.</summary>
     public int BookingLimit { get; set; } = 2;
+    /// <summary>The server's "now" (code expiry, past tee times, the 24-hour move and cancel limit).</summary>
     public Func<DateTime> Clock { get; set; } = () => DateTime.Now;
 
     internal readonly Dictionary<string, (string Code, DateTime Until)> Otps = new(StringComparer.OrdinalIgnoreCase);

@@ -23,6 +23,8 @@ namespace BookingServer
 
         public static WebApplication Start(string[] args, BookingState state = null)
         {
+            // No config file watchers: tests start many servers in one process.
+            args = [.. args, "--hostBuilder:reloadConfigOnChange=false"];
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args, ApplicationName = typeof(Server).Assembly.GetName().Name });
             if (string.IsNullOrEmpty(builder.Configuration["urls"])) builder.WebHost.UseUrls("http://127.0.0.1:5080");
             builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
