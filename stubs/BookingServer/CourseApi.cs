@@ -62,7 +62,7 @@ public static partial class Server
         api.MapGet("/WSInfoPriceRegular", (HttpContext ctx) => Json(PriceInfo(C(ctx), Q(ctx, "date"), false)));
         api.MapGet("/WSInfoPricePromotion", (HttpContext ctx) => Json(PriceInfo(C(ctx), Q(ctx, "date"), true)));
 
-        // Golfer types for the date and time; golfer_name reads "Visitor (3,200 THB)", the app keeps what is before " (".
+        // Golfer types for the date and time; golfer_name is the bare name, the golfer page adds " (price)".
         api.MapGet("/WSPriceDateTime", (HttpContext ctx) =>
         {
             var c = C(ctx);
@@ -70,7 +70,7 @@ public static partial class Server
             if (!TryDate(Q(ctx, "date"), out var d) || !TimeSpan.TryParseExact(hhmm, "hhmm", Inv, out var t)) return Json(Array.Empty<object>());
             return Json(c.Types.Where(x => Price(x, d + t) != null).Select(x => new
             {
-                golfer_id = x.Id, golfer_name = $"{x.Name} ({Price(x, d + t).Value.ToString("#,##0", Inv)} THB)", golfer_verify = x.Verify ? "Y" : "N", golfer_verify_data = x.Verify ? "member_id" : "",
+                golfer_id = x.Id, golfer_name = x.Name, golfer_verify = x.Verify ? "Y" : "N", golfer_verify_data = x.Verify ? "member_id" : "",
                 golfer_verify_child = "N", price = Price(x, d + t).Value, golfer_min = c.Min, golfer_max = c.Max,
             }));
         });
