@@ -69,6 +69,7 @@ public class BookingTests
         using var s = new AppSession();
         ToGolfers(s);
         Assert.Equal($"{Date} 07:02(A)  Golfers 1-4", Text(s, "Label_Teetime_0"));
+        Assert.Equal(["Member (900.00)", "Visitor (2,800.00)"], s.Phone.Do(() => s.Phone.Find<Picker>("Picker_TypeGolfer_0_1").Items.ToList()));
         s.Phone.Pick("Picker_TypeGolfer_0_0", "Visitor");
         s.Phone.Pick("Picker_TypeGolfer_0_1", "Member");
         s.Phone.Type("Entry_Verify_Member_0_1", "T2001");
