@@ -14,7 +14,7 @@ public class BookingTests
     static readonly DateTime Day = Enumerable.Range(1, 14).Select(n => DateTime.Today.AddDays(n)).First(d => BookingState.DayType(d) == "wd");
     static readonly string Date = Day.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
 
-    static string Qid(string course, string time) => course + Day.ToString("yyyyMMdd") + time.Replace(":", "");
+    static string Qid(string course, string time) => course + Day.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + time.Replace(":", "");
 
     /// <summary>A new user from Home's Booking button to the booking page on Day.</summary>
     static void ToBookingPage(AppSession s, string course = "Talnera Hills Golf Resort")
@@ -93,7 +93,7 @@ public class BookingTests
         Assert.EndsWith($"/course/TALNERA/pay?cbcode=TALNERA&voucher={b.Voucher}&payment_type=cr", s.Phone.LastUrl);
         Assert.True(s.State.MarkPaid(b.Voucher));
         Until(s, () => Shown(s, "Frame_Success"), 10);
-        Assert.Equal((b.Voucher, Date, "07:02(A) (2 Golfers) ", "Paid", b.PayDate.Value.ToString("dd/MM/yyyy HH:mm"), "3,700.00"),
+        Assert.Equal((b.Voucher, Date, "07:02(A) (2 Golfers) ", "Paid", b.PayDate.Value.ToString("dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture), "3,700.00"),
             (Text(s, "Label_Voucher"), Text(s, "Label_Date"), Text(s, "Label_Teetime"), Text(s, "Label_Status"), Text(s, "Label_PayDate"), Text(s, "Label_SumPrice")));
         Assert.Contains("Payment successful", s.Phone.Texts());
 
