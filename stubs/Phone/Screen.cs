@@ -169,7 +169,7 @@ public sealed partial class Host
             + (string.IsNullOrEmpty(i.Placeholder) ? "" : $" placeholder \"{i.Placeholder}\"")
             + (i is Entry { IsPassword: true } ? " (password)" : "") + (i.IsReadOnly ? " (read-only)" : ""),
         CheckBox c => $"check {(c.IsChecked ? "[x]" : "[ ]")}",
-        Picker p => $"picker \"{p.SelectedItem ?? (p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : "")}\""
+        Picker p => $"picker \"{(p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : "")}\""
             + (string.IsNullOrEmpty(p.Title) ? "" : $" title \"{p.Title}\"") + $" items: {string.Join(" | ", p.Items)}",
         DatePicker d => $"date {d.Date:dd/MM/yyyy} (from {d.MinimumDate:dd/MM/yyyy} to {d.MaximumDate:dd/MM/yyyy})",
         Image i => $"image {Source(i.Source)}",
