@@ -30,7 +30,7 @@ public class AccountTests
         using var s = new AppSession();
         s.SignUp(Email);
         Assert.Equal("GCHomePage", s.PageName);
-        var logo = (UriImageSource)s.Phone.Find<Image>("Image_Logo").Source;
+        var logo = Assert.IsType<UriImageSource>(s.Phone.Find<Image>("Image_Logo").Source);
         Assert.EndsWith("/course/TALNERA/logo.png", logo.Uri.ToString());
 
         s.Phone.Tap("Rates");
@@ -58,6 +58,7 @@ public class AccountTests
         s.Phone.Pick("Picker_Nationality", "Japanese");
         s.Phone.Tap("Update");
         Alert(s, "Profile updated", "Ok");
+        Assert.Empty(CommunityToolkit.Maui.Views.Popup.Opened);
         var reg = s.Registration(Email);
         Assert.Equal(("Rory", "Woods", "Japanese", "0812345678"), (reg.FirstName, reg.LastName, reg.Nationality, reg.MobilePhone));
 
@@ -113,6 +114,7 @@ public class AccountTests
         s.SignUp(Email);
         OpenRemovePage(s);
         Assert.Contains(Email, s.Phone.Texts());
+        Assert.False(s.Phone.Find<Label>("Label_Resend").IsEnabled); // no second code for a while
         s.TypeCode(s.State.OtpFor(Email));
         Alert(s, "Remove Account Success", "OK");
         Assert.Equal("INLoginPage", s.PageName);
