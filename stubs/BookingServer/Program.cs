@@ -148,7 +148,9 @@ namespace BookingServer
                 var r = s.Regs.GetValueOrDefault(b?.qid ?? "");
                 if (r == null || !string.Equals(r.Email, b.email?.Trim(), StringComparison.OrdinalIgnoreCase))
                     return Json(Rt(error: "Account not found"));
+                // As the app warns: the account goes with its reservations and booking history.
                 s.Regs.Remove(r.Qid);
+                s.All.RemoveAll(x => x.RegisterQid == r.Qid);
                 return Json(Rt());
             });
 
