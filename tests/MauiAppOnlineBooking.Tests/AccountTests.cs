@@ -9,17 +9,11 @@ public class AccountTests
 {
     const string Email = "golfer@golf.example";
 
-    static void Alert(AppSession s, string message, string button)
-    {
-        Assert.Equal(message, s.Phone.CurrentAlert?.Message);
-        s.Phone.Answer(button);
-    }
-
     static void OpenRemovePage(AppSession s)
     {
         s.Phone.Tap("Account");
         s.Phone.Tap("Remove Account");
-        Alert(s, "Personal information All reservations and booking history will be deleted.", "Yes");
+        s.Answer("Personal information All reservations and booking history will be deleted.", "Yes");
         Assert.Equal("GCRemoveAccount", s.PageName);
         s.Phone.Tap("Request OTP");
     }
@@ -57,7 +51,7 @@ public class AccountTests
         s.Phone.Type("Entry_fName", "Rory");
         s.Phone.Pick("Picker_Nationality", "Japanese");
         s.Phone.Tap("Update");
-        Alert(s, "Profile updated", "Ok");
+        s.Answer("Profile updated", "Ok");
         Assert.Empty(CommunityToolkit.Maui.Views.Popup.Opened);
         var reg = s.Registration(Email);
         Assert.Equal(("Rory", "Woods", "Japanese", "0812345678"), (reg.FirstName, reg.LastName, reg.Nationality, reg.MobilePhone));
@@ -96,7 +90,7 @@ public class AccountTests
         s.LogIn(Email); // a known profile: the next start would sign in again
         s.Phone.Tap("Account");
         s.Phone.Tap("Logout");
-        Alert(s, "Are you sure you want to logout?", "Logout");
+        s.Answer("Are you sure you want to logout?", "Logout");
         Assert.Equal("INLoginPage", s.PageName);
         Assert.IsType<Views.StartPage>(s.Phone.Do(() => ((NavigationPage)s.Phone.Window.Page).RootPage));
         Assert.Equal("", s.Phone.Do(Function.GetMSIndividualQid));
@@ -116,7 +110,7 @@ public class AccountTests
         Assert.Contains(Email, s.Phone.Texts());
         Assert.False(s.Phone.Find<Label>("Label_Resend").IsEnabled); // no second code for a while
         s.TypeCode(s.State.OtpFor(Email));
-        Alert(s, "Remove Account Success", "OK");
+        s.Answer("Remove Account Success", "OK");
         Assert.Equal("INLoginPage", s.PageName);
         Assert.Null(s.Registration(Email));
 
@@ -138,7 +132,7 @@ public class AccountTests
         OpenRemovePage(s);
         var code = s.State.OtpFor(Email);
         s.TypeCode(code == "000000" ? "111111" : "000000");
-        Alert(s, "The code is not correct", "OK");
+        s.Answer("The code is not correct", "OK");
         Assert.Equal("GCRemoveAccount", s.PageName);
         Assert.All(Enumerable.Range(0, 6), i => Assert.Equal("", s.Phone.Find<Label>("Label_OTP_" + i).Text));
         Assert.NotEqual("", s.Registration(Email).Pin);
@@ -146,7 +140,7 @@ public class AccountTests
         s.Phone.Tap("9");
         s.Phone.Tap("Delete");
         s.TypeCode(code);
-        Alert(s, "Remove Account Success", "OK");
+        s.Answer("Remove Account Success", "OK");
         Assert.Null(s.Registration(Email));
     }
 
@@ -171,9 +165,9 @@ public class AccountTests
         s.SignUp(Email);
         s.Phone.Tap("Account");
         s.Phone.Tap("Logout");
-        Alert(s, "Are you sure you want to logout?", "Cancel");
+        s.Answer("Are you sure you want to logout?", "Cancel");
         s.Phone.Tap("Remove Account");
-        Alert(s, "Personal information All reservations and booking history will be deleted.", "No");
+        s.Answer("Personal information All reservations and booking history will be deleted.", "No");
         Assert.Equal("GCAccountPage", s.PageName);
         Assert.Equal(s.Registration(Email).Qid, s.Phone.Do(Function.GetMSIndividualQid));
     }

@@ -42,6 +42,13 @@ internal sealed class AppSession : IDisposable
         TypeCode(State.OtpFor(email));
     }
 
+    /// <summary>Answers the alert on screen after checking its message.</summary>
+    public void Answer(string message, string button)
+    {
+        Assert.Equal(message, Phone.CurrentAlert?.Message);
+        Phone.Answer(button);
+    }
+
     public void TypeCode(string code)
     {
         foreach (var digit in code) Phone.Tap(digit.ToString());

@@ -56,13 +56,6 @@ public class ManageTests
         return "TALNEA" + Tee.AddDays(2).ToString("yyyyMMdd", Inv) + "0702";
     }
 
-    /// <summary>Answers the alert on screen after checking its message.</summary>
-    static void Answer(AppSession s, string message, string button)
-    {
-        Assert.Equal(message, s.Phone.CurrentAlert?.Message);
-        s.Phone.Answer(button);
-    }
-
     [Fact]
     public void History_lists_my_booking_and_opens_its_detail()
     {
@@ -91,8 +84,8 @@ public class ManageTests
         using var s = new AppSession();
         OpenDetail(s, Book(s));
         s.Phone.Tap("Cancel");
-        Answer(s, "Do you want to cancel your booking?", "Yes");
-        Answer(s, "Your tee time has been cancelled", "OK");
+        s.Answer("Do you want to cancel your booking?", "Yes");
+        s.Answer("Your tee time has been cancelled", "OK");
 
         Assert.True(s.State.Bookings.Single().Items.Single().Cancelled);
         Assert.False(s.Phone.Find<Button>("Button_Move").IsVisible);
@@ -110,9 +103,9 @@ public class ManageTests
         Assert.Equal((voucher, $"{Day(Tee)} 06:46(A)", $"{Day(Tee.AddDays(2))} 07:02(A)"),
             (s.Phone.Find<Label>("Label_Number").Text, s.Phone.Find<Label>("Label_Old_Teetime").Text, s.Phone.Find<Label>("Label_New_Teetime").Text));
         s.Phone.Tap("Move");
-        Answer(s, "Are you sure?", "Yes");
+        s.Answer("Are you sure?", "Yes");
         s.Phone.Wait(1.5);
-        Answer(s, "Teetime move success", "OK");
+        s.Answer("Teetime move success", "OK");
 
         Assert.Equal("GCHomePage", s.PageName);
         var item = s.State.Bookings.Single().Items.Single();
@@ -131,8 +124,8 @@ public class ManageTests
         OpenDetail(s, voucher);
         Assert.False(s.Phone.Find<Button>("Button_Move").IsVisible);
         s.Phone.Tap("Cancel");
-        Answer(s, "Do you want to cancel your booking?", "Yes");
-        Answer(s, "It cannot be cancelled less than 24 hours before the tee time", "OK");
+        s.Answer("Do you want to cancel your booking?", "Yes");
+        s.Answer("It cannot be cancelled less than 24 hours before the tee time", "OK");
 
         Assert.Equal("GCDetailItemcodePage", s.PageName);
         Assert.False(s.State.Bookings.Single().Items.Single().Cancelled);
@@ -146,9 +139,9 @@ public class ManageTests
         PickNewTeetime(s);
         s.State.Clock = () => Tee.AddHours(-12); // the user waited on the confirm page
         s.Phone.Tap("Move");
-        Answer(s, "Are you sure?", "Yes");
+        s.Answer("Are you sure?", "Yes");
         s.Phone.Wait(1.5);
-        Answer(s, "It cannot be moved less than 24 hours before the tee time", "OK");
+        s.Answer("It cannot be moved less than 24 hours before the tee time", "OK");
 
         Assert.Equal("GCMoveConfirmPage", s.PageName);
         Assert.Empty(CommunityToolkit.Maui.Views.Popup.Opened);
