@@ -59,6 +59,10 @@ public class BookingState
     public int BookingLimit { get; set; } = 2;
     /// <summary>The server's "now" (code expiry, past tee times, the 24-hour move and cancel limit).</summary>
     public Func<DateTime> Clock { get; set; } = () => DateTime.Now;
+    /// <summary>Routes (the last part of the path, as "MSSiteLogo") whose connection drops, as on a failed network.</summary>
+    public HashSet<string> Down { get; } = new(StringComparer.OrdinalIgnoreCase);
+    /// <summary>Routes whose answer waits until the test releases it, as on a slow network.</summary>
+    public Dictionary<string, Hold> Held { get; } = new(StringComparer.OrdinalIgnoreCase);
 
     internal readonly Dictionary<string, (string Code, DateTime Until)> Otps = new(StringComparer.OrdinalIgnoreCase);
     internal readonly Dictionary<string, Registration> Regs = new();
@@ -142,4 +146,11 @@ public class BookingState
 
     internal static (string Code, string Text) Status(Booking b, BookingItem i) =>
         i.Cancelled ? ("C", "Cancelled") : !b.Paid ? ("O", "Waiting for payment") : i.Moved ? ("M", "Moved") : ("S", "Paid");
+}
+
+/// <summary>A held route: Reached is set when a request for it arrives, which then waits for Release.</summary>
+public sealed class Hold
+{
+    public TaskCompletionSource Reached { get; } = new(TaskCreationOptions.RunContinuationsAsynchronously);
+    public TaskCompletionSource Release { get; } = new(TaskCreationOptions.RunContinuationsAsynchronously);
 }

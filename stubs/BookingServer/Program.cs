@@ -36,8 +36,19 @@ namespace BookingServer
                 if (ctx.Request.Path.Value.Contains("//")) ctx.Request.Path = Regex.Replace(ctx.Request.Path.Value, "/{2,}", "/");
                 return next(ctx);
             });
-            app.UseRouting();
             var s = app.State();
+            // Tests make a route fail as a dropped connection (Down) or answer late (Held).
+            app.Use(async (ctx, next) =>
+            {
+                var route = ctx.Request.Path.Value.TrimEnd('/').Split('/').Last();
+                bool down;
+                Hold hold;
+                lock (s) { down = s.Down.Contains(route); s.Held.TryGetValue(route, out hold); }
+                if (down) { ctx.Abort(); return; }
+                if (hold != null) { hold.Reached.TrySetResult(); await hold.Release.Task; }
+                await next(ctx);
+            });
+            app.UseRouting();
             // One request at a time works on the state (the handlers are synchronous).
             EndpointFilterDelegate Locked(EndpointFilterFactoryContext _, EndpointFilterDelegate next) =>
                 ic => { lock (s) return ValueTask.FromResult(next(ic).AsTask().GetAwaiter().GetResult()); };

@@ -2,6 +2,7 @@
 // (so `await` comes back to it), the MAUI dispatcher sits on top, and the loop knows when it is idle.
 // A tiny handler and a service wrapper give the app's Window what a platform would (see Host.cs).
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.Runtime.ExceptionServices;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui;
@@ -16,12 +17,22 @@ sealed class UiLoop : SynchronizationContext
     readonly TaskCompletionSource done = new(TaskCreationOptions.RunContinuationsAsynchronously);
     int busy;        // items queued or running
     int operations;  // async void methods still running (they call OperationStarted/Completed)
+    readonly ConcurrentDictionary<Activity, bool> requests = new(); // the app's HTTP requests awaiting a reply
+    readonly ActivityListener http;
     long lastWork = Environment.TickCount64, lastOperationChange = Environment.TickCount64;
 
     public UiLoop(Action<Exception> crash)
     {
         Thread = new Thread(() => Run(crash)) { IsBackground = true, Name = "phone UI" };
         Thread.Start();
+        http = new ActivityListener
+        {
+            ShouldListenTo = source => source.Name == "System.Net.Http",
+            Sample = (ref ActivityCreationOptions<ActivityContext> _) => ActivitySamplingResult.AllData,
+            ActivityStarted = a => { requests[a] = true; lastOperationChange = Environment.TickCount64; },
+            ActivityStopped = a => { requests.TryRemove(a, out _); lastOperationChange = Environment.TickCount64; },
+        };
+        ActivitySource.AddActivityListener(http);
     }
 
     public Thread Thread { get; }
@@ -56,8 +67,8 @@ sealed class UiLoop : SynchronizationContext
 
     /// <summary>
     /// Waits until nothing has run for quietMs and the async void methods started since `baseline`
-    /// was taken have finished (or wait for the user, or have not changed for longMs: a countdown
-    /// loop, say). Timers and HTTP calls in flight are not seen otherwise.
+    /// was taken have finished and no HTTP reply is awaited (or they wait for the user, or have not
+    /// changed for longMs: a countdown loop, say). Timers are not seen otherwise.
     /// </summary>
     public void WaitForIdle(int baseline, Func<bool> waitingForUser, long deadline, int quietMs = 150, int longMs = 2500)
     {
@@ -65,13 +76,17 @@ sealed class UiLoop : SynchronizationContext
         {
             long now = Environment.TickCount64;
             if (Volatile.Read(ref busy) == 0 && now - lastWork >= quietMs &&
-                (Operations <= baseline || now - lastOperationChange >= longMs || waitingForUser()))
+                (Operations <= baseline && requests.IsEmpty || now - lastOperationChange >= longMs || waitingForUser()))
                 return;
             Thread.Sleep(10);
         }
     }
 
-    public void End() => queue.CompleteAdding();
+    public void End()
+    {
+        http.Dispose();
+        queue.CompleteAdding();
+    }
 
     void Run(Action<Exception> crash)
     {

@@ -49,6 +49,28 @@ internal sealed class AppSession : IDisposable
         Phone.Answer(button);
     }
 
+    /// <summary>The server drops the connection on these routes (a failed network) until they are restored.</summary>
+    public void Drop(params string[] routes) { lock (State) State.Down.UnionWith(routes); }
+    public void Restore(params string[] routes) { lock (State) State.Down.ExceptWith(routes); }
+
+    /// <summary>
+    /// Runs the input while the server holds its answer to route, and checks that the phone still
+    /// answers meanwhile: the app waits for the reply without blocking its UI thread.
+    /// </summary>
+    public void Responsive(string route, Action input)
+    {
+        var hold = new Hold();
+        lock (State) State.Held[route] = hold;
+        var run = Task.Run(input);
+        bool reached = hold.Reached.Task.Wait(10000);
+        bool answered = reached && Task.Run(() => Phone.Do(() => { })).Wait(2000);
+        lock (State) State.Held.Remove(route);
+        hold.Release.TrySetResult();
+        run.GetAwaiter().GetResult();
+        Assert.True(reached, route + " was not asked for");
+        Assert.True(answered, "The phone froze while " + route + " was answered");
+    }
+
     public void TypeCode(string code)
     {
         foreach (var digit in code) Phone.Tap(digit.ToString());

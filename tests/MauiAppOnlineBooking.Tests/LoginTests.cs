@@ -39,7 +39,7 @@ public class LoginTests
     {
         using var s = new AppSession();
         s.Start();
-        s.Phone.Tap("Privacy Policy");
+        s.Responsive("MSGetPolicy", () => s.Phone.Tap("Privacy Policy"));
         Assert.Equal("INPrivacyPolicyPage", s.PageName);
         Assert.Contains("We send one-time codes to your e-mail", s.Phone.Screen());
     }

@@ -47,7 +47,7 @@ namespace Master.Functions
 
         public static void SetSecondsGetOTP(int value)
         {
-            Preferences.Set("SecondsGetOTP", 60);
+            Preferences.Set("SecondsGetOTP", value);
         }
 
         public static int GetSecondsGetOTP()
@@ -447,9 +447,10 @@ namespace Master.Functions
         /// </summary>
         public static string GetPriceGolferGroup(List<pc_regular> list, TimeSpan time, string gf_golfer_group_id, string day_type, string price_type)
         {
-            // FirstOrDefault gives null when no row matches, and the lines below read from that
-            // row without a check.
             var data = list.Where(m => m.time_begin <= time && time <= m.time_end && m.gf_golfer_group_id == gf_golfer_group_id).FirstOrDefault();
+            // No row covers the time for this group: there is no price.
+            if (data == null)
+                return "";
             if (day_type == "wd")
             {
                 if (price_type == "promotion")
@@ -796,14 +797,13 @@ namespace Master.Functions
         }
 
         /// <summary>
-        /// Invalid base64 throws FormatException here. The stream is created once and handed out by
-        /// the factory.
+        /// Invalid base64 throws FormatException here. Each load of the image gets a new stream over
+        /// the decoded bytes.
         /// </summary>
         public static ImageSource Base64ToTimageSource(string Image)
         {
             var img = Convert.FromBase64String(Image);
-            var stream = new MemoryStream(img);
-            return ImageSource.FromStream(() => stream);
+            return ImageSource.FromStream(() => new MemoryStream(img));
         }
 
 
@@ -817,9 +817,9 @@ namespace Master.Functions
         {
             json = json.Replace("\\\\\\\\\\\\\\\"", string.Empty);
             json = json.Replace("\\\\\\\\\\\\\\'", string.Empty);
-            json = json.Replace("\\", string.Empty);
+            json = json.Replace("\\", string.Empty).Trim();
 
-            return json.Trim().Substring(1, json.Length - 2);
+            return json.Substring(1, json.Length - 2);
         }
 
         /// <summary>
@@ -1175,16 +1175,22 @@ namespace Master.Functions
         }
 
         /// <summary>
-        /// This is async void: callers cannot await it, and an exception from the request is not
-        /// caught here.
+        /// This is async void: callers cannot await it, so a failed request is caught here and the
+        /// log is not sent.
         /// </summary>
         public async void SetMBMemberAccressPinLog(string ms_individual_qid)
         {
-            _URL = string.Format("{0}MSIndividualLoginPinHis?ms_individual_qid={1}", Function.GetApiFix(), ms_individual_qid);
-            _Response = _Client.GetAsync(_URL).Result;
-            if (_Response.IsSuccessStatusCode)
+            try
             {
-                var result = await _Response.Content.ReadAsStringAsync();
+                _URL = string.Format("{0}MSIndividualLoginPinHis?ms_individual_qid={1}", Function.GetApiFix(), ms_individual_qid);
+                _Response = _Client.GetAsync(_URL).Result;
+                if (_Response.IsSuccessStatusCode)
+                {
+                    var result = await _Response.Content.ReadAsStringAsync();
+                }
+            }
+            catch
+            {
             }
         }
 
@@ -1410,7 +1416,8 @@ namespace Master.Functions
             try
             {
                 _URL = string.Format(Function.GetApiFix() + "CheckConnect");
-                _Response = _Client.GetAsync(_URL).Result;
+                // Not back on the caller's thread: a caller that still waits on .Result does not lock up.
+                _Response = await _Client.GetAsync(_URL).ConfigureAwait(false);
 
                 return ClearJsonString(await _Response.Content.ReadAsStringAsync());
             }

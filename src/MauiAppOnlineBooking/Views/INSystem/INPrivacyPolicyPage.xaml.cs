@@ -13,9 +13,9 @@ public partial class INPrivacyPolicyPage : ContentPage
     public INPrivacyPolicyPage()
     {
         InitializeComponent();
-        // The page is built with the policy already fetched, so the constructor blocks until the
-        // request returns. On any failure the web view shows an empty div.
-        VerticalStackLayout_TermsOfUser.Source = new HtmlWebViewSource { Html = $"<HTML style='height: 100%;'><BODY  style='height: 100%;'><div>" + MSGetPolicy().Result +"</div></BODY></HTML>" };
+        // The page opens at once and the policy fills the web view when its request returns. On
+        // any failure the web view shows an empty div.
+        Dispatcher.Dispatch(async () => VerticalStackLayout_TermsOfUser.Source = new HtmlWebViewSource { Html = $"<HTML style='height: 100%;'><BODY  style='height: 100%;'><div>" + await MSGetPolicy() +"</div></BODY></HTML>" });
     }
 
     void Tap_PopAsync(object sender, EventArgs e)
@@ -27,7 +27,7 @@ public partial class INPrivacyPolicyPage : ContentPage
         try
         {
             _URL = string.Format("{0}MSGetPolicy", Function.GetApiFix());
-            _Response = _Client.GetAsync(_URL).Result;
+            _Response = await _Client.GetAsync(_URL);
             string raw = await _Response.Content.ReadAsStringAsync();
             string GetData = ClearJsonStringTermsOfUser(raw);
             return GetData;
