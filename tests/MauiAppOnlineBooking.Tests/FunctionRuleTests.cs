@@ -98,5 +98,25 @@ public class FunctionRuleTests
         Assert.Equal("900", Function.GetPriceGolferGroup(rows, new TimeSpan(8, 0, 0), "MEM", "wd", "promotion"));
         Assert.Equal("", Function.GetPriceGolferGroup(rows, new TimeSpan(8, 0, 0), "VIS", "wd", "regular"));
         Assert.Equal("", Function.GetPriceGolferGroup(rows, new TimeSpan(8, 0, 0), "VIS", "xx", "promotion"));
+        Assert.Equal("", Function.GetPriceGolferGroup(rows, new TimeSpan(13, 0, 0), "VIS", "wd", "promotion"));
+    }
+
+    [Fact]
+    public void SetSecondsGetOTP_stores_the_period_it_is_given()
+    {
+        using var s = new AppSession();
+        s.Start();
+        Assert.Equal(30, s.Phone.Do(() => { Function.SetSecondsGetOTP(30); return Function.GetSecondsGetOTP(); }));
+    }
+
+    [Fact]
+    public void SetMBMemberAccressPinLog_lets_a_failed_request_go_without_a_crash()
+    {
+        using var s = new AppSession();
+        s.Start();
+        s.Drop("MSIndividualLoginPinHis");
+        s.Phone.Do(() => new Function().SetMBMemberAccressPinLog("RT1001"));
+        s.Phone.Settle();
+        Assert.Empty(s.Phone.Errors);
     }
 }
