@@ -49,7 +49,7 @@ public class ManageTests
         Assert.Equal("GCMoveTeetimePage", s.PageName);
         var picker = s.Phone.Find<DatePicker>("DatePicker_teetime");
         Assert.Equal((DateTime.Today, Tee.Date.AddDays(30)), (picker.MinimumDate, picker.MaximumDate));
-        s.Phone.Date("DatePicker_teetime", Day(Tee.AddDays(2)));
+        s.Responsive("WSDayType", () => s.Phone.Date("DatePicker_teetime", Day(Tee.AddDays(2))));
         s.Phone.Tap("07:02");
         s.Phone.Tap("Continue");
         Assert.Equal("GCMoveConfirmPage", s.PageName);
@@ -62,8 +62,9 @@ public class ManageTests
         using var s = new AppSession();
         var voucher = Book(s);
         var price = s.State.Bookings.Single().Amount.ToString("#,##0.00", Inv) + " THB"; // by the day type of Tee
-        s.Phone.Tap("History");
-        s.Phone.Wait(1.5);
+        s.Responsive("WSBookTimeGetRegister", () => { s.Phone.Tap("History"); s.Phone.Wait(1.5); });
+        Assert.Equal([voucher, "Paid", $"{Day(Tee)} 06:46(A)", "1 Golfers", price], s.Phone.Texts().Skip(1));
+        s.Responsive("WSBookTimeGetRegister", () => { s.Phone.Refresh(); s.Phone.Wait(1.5); });
         Assert.Equal([voucher, "Paid", $"{Day(Tee)} 06:46(A)", "1 Golfers", price], s.Phone.Texts().Skip(1));
 
         s.Phone.Tap(voucher);
@@ -103,13 +104,27 @@ public class ManageTests
         Assert.Equal((voucher, $"{Day(Tee)} 06:46(A)", $"{Day(Tee.AddDays(2))} 07:02(A)"),
             (s.Phone.Find<Label>("Label_Number").Text, s.Phone.Find<Label>("Label_Old_Teetime").Text, s.Phone.Find<Label>("Label_New_Teetime").Text));
         s.Phone.Tap("Move");
-        s.Answer("Are you sure?", "Yes");
-        s.Phone.Wait(1.5);
+        s.Responsive("WSMoveTeetime", () => { s.Answer("Are you sure?", "Yes"); s.Phone.Wait(1.5); });
         s.Answer("Teetime move success", "OK");
 
         Assert.Equal("GCHomePage", s.PageName);
         var item = s.State.Bookings.Single().Items.Single();
         Assert.Equal((moved, true, false), (item.Qid, item.Moved, item.Cancelled));
+        Assert.Empty(s.Phone.Errors);
+    }
+
+    [Fact]
+    public void Move_page_heads_the_promotion_prices_when_the_regular_prices_fail()
+    {
+        using var s = new AppSession();
+        OpenDetail(s, Book(s));
+        s.Drop("WSInfoPriceRegular");
+        s.Phone.Tap("Move");
+        var weekend = Enumerable.Range(1, 14).Select(d => DateTime.Today.AddDays(d)).First(d => BookingServer.BookingState.DayType(d) == "we");
+        s.Responsive("WSInfoPricePromotion", () => s.Phone.Date("DatePicker_teetime", Day(weekend)));
+        var prices = s.Phone.Find<Grid>("Grid_Price_0");
+        var head = s.Phone.Do(() => prices.Children.OfType<Grid>().Where(g => Grid.GetRow(g) == 0 && Grid.GetColumn(g) == 1).SelectMany(g => g.Children.OfType<Label>()).Select(l => l.Text).ToList());
+        Assert.Equal(["Promotion ", "06:30-11:02"], head);
         Assert.Empty(s.Phone.Errors);
     }
 

@@ -22,11 +22,14 @@ public partial class GCDetailItemcodePage : ContentPage
         Label_PayDate.Text = Master.Functions.Function.GetPayDateVoucher() == "" ? "-" : Master.Functions.Function.GetPayDateVoucher();
         Label_PaymentType.Text = Master.Functions.Function.GetPaymentType() == "" ? "-" : Master.Functions.Function.GetPaymentType();
         Label_TransactionDate.Text = Master.Functions.Function.GetTransactionDateVoucher();
-        // Booking rows are fetched while the page is built. A null result, from a failed request
-        // or any exception, is handled by both setters below.
-        List<Master.Api.ws_book_detail>? WS = WSBookTimeGetVoucher(Master.Functions.Function.GetGolfCourseCodeCurrent(), Master.Functions.Function.GetVoucher(),Master.Functions.Function.GetQidTeetime()).Result;
-        SetBookingInfoList(WS);
-        SetStatusCancel(WS);
+        // Booking rows are fetched once the page is shown and filled in when they arrive. A null
+        // result, from a failed request or any exception, is handled by both setters below.
+        Dispatcher.Dispatch(async () =>
+        {
+            List<Master.Api.ws_book_detail>? WS = await WSBookTimeGetVoucher(Master.Functions.Function.GetGolfCourseCodeCurrent(), Master.Functions.Function.GetVoucher(),Master.Functions.Function.GetQidTeetime());
+            SetBookingInfoList(WS);
+            SetStatusCancel(WS);
+        });
     }
 
 
@@ -44,10 +47,10 @@ public partial class GCDetailItemcodePage : ContentPage
     {
         if (await DisplayAlert("Message", "Do you want to cancel your booking?", "Yes", "No"))
         {
-            await DisplayAlert("Message", WSBookCancel(Master.Functions.Function.GetGolfCourseCodeCurrent(), Master.Functions.Function.GetMSIndividualQid(), Master.Functions.Function.GetVoucher(), Master.Functions.Function.GetQidTeetime()).Result, "OK");
+            await DisplayAlert("Message", await WSBookCancel(Master.Functions.Function.GetGolfCourseCodeCurrent(), Master.Functions.Function.GetMSIndividualQid(), Master.Functions.Function.GetVoucher(), Master.Functions.Function.GetQidTeetime()), "OK");
             // Only the move/cancel state is reloaded after cancelling. The teetime frames and the
             // labels set in the constructor keep their earlier values.
-            SetStatusCancel(WSBookTimeGetVoucher(Master.Functions.Function.GetGolfCourseCodeCurrent(), Master.Functions.Function.GetVoucher(), Master.Functions.Function.GetQidTeetime()).Result);
+            SetStatusCancel(await WSBookTimeGetVoucher(Master.Functions.Function.GetGolfCourseCodeCurrent(), Master.Functions.Function.GetVoucher(), Master.Functions.Function.GetQidTeetime()));
         }
 
     }
@@ -61,7 +64,7 @@ public partial class GCDetailItemcodePage : ContentPage
         try
         {
             _URL = string.Format("{0}WSBookDetailItemcode?cbcode={1}&voucher={2}&itemcode={3}", Master.Functions.Function.GetApi(), cbcode, voucher, itemcode);
-            _Response = _Client.GetAsync(_URL).Result;
+            _Response = await _Client.GetAsync(_URL);
 
             if (_Response.IsSuccessStatusCode)
             {
@@ -98,7 +101,7 @@ public partial class GCDetailItemcodePage : ContentPage
                 itemcode
                 );
 
-            _Response = _Client.GetAsync(_URL).Result;
+            _Response = await _Client.GetAsync(_URL);
             if (_Response.IsSuccessStatusCode)
             {
                 Master.Api.ms_rt? ms_Rt = Newtonsoft.Json.JsonConvert.DeserializeObject<Master.Api.ms_rt?>(Master.Functions.Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
@@ -142,7 +145,7 @@ public partial class GCDetailItemcodePage : ContentPage
             };
 
             var StringContent = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(ws_Cancel), Encoding.UTF8, "application/json");
-            _Response = _Client.PostAsync(_URL, StringContent).Result;
+            _Response = await _Client.PostAsync(_URL, StringContent);
             Master.Api.ms_rt? ms_Rt = Newtonsoft.Json.JsonConvert.DeserializeObject<Master.Api.ms_rt?>(Master.Functions.Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
 
             // A non-empty error takes precedence over success. If the request or parsing throws,
@@ -208,8 +211,9 @@ public partial class GCDetailItemcodePage : ContentPage
     }
 
     /// <summary>
-    /// Consecutive rows with the same teetime share one frame. The layout defines only frames 0 and
-    /// 1, so a third distinct teetime would look up names that do not exist.
+    /// Rows with the same teetime share one frame, wherever they stand in the list. The layout
+    /// defines only frames 0 and 1, so a third distinct teetime would look up names that do not
+    /// exist.
     /// </summary>
     public void SetBookingInfoList(List<Master.Api.ws_book_detail> list_ws_book_detail)
     {
@@ -221,7 +225,9 @@ public partial class GCDetailItemcodePage : ContentPage
 
         if (list_ws_book_detail != null)
         {
-            foreach (Master.Api.ws_book_detail item in list_ws_book_detail)
+            // Rows are taken teetime by teetime (in order of first appearance), so each teetime's
+            // rows are consecutive and get one frame.
+            foreach (Master.Api.ws_book_detail item in list_ws_book_detail.GroupBy(x => x.teetime).SelectMany(x => x))
             {
                 // A header layout is added for every row, but it stays empty except on a group's
                 // first row.

@@ -40,7 +40,7 @@ public partial class GCHistory : ContentPage
             // The booking list is filtered by the current golf course code and the signed-in
             // member's qid.
             _URL = $"{Function.GetApi()}WSBookTimeGetRegister?cbcode={Function.GetGolfCourseCodeCurrent()}&register_qid={Function.GetMSIndividualQid()}";
-            _Response = _Client.GetAsync(_URL).Result;
+            _Response = await _Client.GetAsync(_URL);
 
             if (_Response.IsSuccessStatusCode)
             {

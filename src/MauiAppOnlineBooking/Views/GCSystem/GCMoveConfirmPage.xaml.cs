@@ -82,7 +82,7 @@ public partial class GCMoveConfirmPage : ContentPage
 
             };
             var content = new StringContent(JsonConvert.SerializeObject(data), System.Text.Encoding.UTF8, "application/json");
-            _Response = _Client.PostAsync(_URL, content).Result;
+            _Response = await _Client.PostAsync(_URL, content);
             // ClearJsonString runs on the raw body before parsing; a null result from
             // DeserializeObject throws on the next line and lands in the catch.
             ms_rt ms_rt = JsonConvert.DeserializeObject<ms_rt>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));

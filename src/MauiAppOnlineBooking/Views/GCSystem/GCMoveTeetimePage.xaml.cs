@@ -89,7 +89,7 @@ public partial class GCMoveTeetimePage : ContentPage
         StackLayout_Emtry_Teetime.IsVisible = true;
         // Shows "()" when the day-type call fails, because WSDayType returns an empty string on
         // any error.
-        Label_WSDayType.Text = "(" + WSDayType(DatePicker_teetime.Date).Result + ")";
+        Label_WSDayType.Text = "(" + await WSDayType(DatePicker_teetime.Date) + ")";
         ShowLoadingTeetime();
         // Gives the loading indicator a chance to render before the price and slot work begins.
         await Task.Delay(100);
@@ -179,7 +179,7 @@ public partial class GCMoveTeetimePage : ContentPage
     /// that row. For example, "Button_Check_0_3" targets Entry_Verify_Member_0_3 and its two status
     /// images.
     /// </summary>
-    void Clicked_Check(object sender, EventArgs e)
+    async void Clicked_Check(object sender, EventArgs e)
     {
         var _Button = (Button)sender;
         string StatusButton = _Button.ClassId;
@@ -204,7 +204,7 @@ public partial class GCMoveTeetimePage : ContentPage
         string MemberIDAlready = CheckMemberIDAlready(_Entry_Member_ID.Text);
         if (string.IsNullOrEmpty(MemberIDAlready))
         {
-            ms_rt = WSMemberVerify(Master.Functions.Function.GetGolfCourseCodeCurrent(), Master.Functions.Function.DateToStr(DatePicker_teetime.Date), _Entry_Member_ID.Text).Result;
+            ms_rt = await WSMemberVerify(Master.Functions.Function.GetGolfCourseCodeCurrent(), Master.Functions.Function.DateToStr(DatePicker_teetime.Date), _Entry_Member_ID.Text);
             if (ms_rt != null)
             {
                 // Counts as verified only when the reply has no error text and does have success
@@ -334,7 +334,7 @@ public partial class GCMoveTeetimePage : ContentPage
         try
         {
             _URL = string.Format("{0}WSDayType?date={1}", Function.GetApi(), Function.DateToStr(date));
-            _Response = _Client.GetAsync(_URL).Result;
+            _Response = await _Client.GetAsync(_URL);
             return JsonConvert.DeserializeObject<ws_day_type>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync())).day_type;
         }
         catch
@@ -367,7 +367,7 @@ public partial class GCMoveTeetimePage : ContentPage
         try
         {
             _URL = string.Format("{0}WSMemberVerify?cbcode={1}&date={2}&member_id={3}", Function.GetApi(), cbcode, date, member_id);
-            _Response = _Client.GetAsync(_URL).Result;
+            _Response = await _Client.GetAsync(_URL);
             string _JsonMS = await _Response.Content.ReadAsStringAsync();
             _JsonMS = Function.ClearJsonString(_JsonMS);
             ms_rt = JsonConvert.DeserializeObject<Master.Api.ms_rt>(_JsonMS);
@@ -402,7 +402,7 @@ public partial class GCMoveTeetimePage : ContentPage
                             if (_Golfer_Type_Select.Equals("MEM"))
                             {
                                 var _Entry_Member = this.FindByName("Entry_Verify_Member_" + i.ToString() + "_" + j.ToString()) as Entry;
-                                if (_Entry_Member.Text.Equals(member_id) && !_Entry_Member.IsEnabled)
+                                if (member_id.Equals(_Entry_Member.Text) && !_Entry_Member.IsEnabled)
                                 {
                                     return "ID Already";
                                 }
@@ -473,7 +473,7 @@ public partial class GCMoveTeetimePage : ContentPage
                             {
                                 j = 0;
                                 _Grid_Tmp.Add(new Label { Text = "Night Golf ", HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"], Margin = new Thickness(10, 0, 0, 0) }, 0, 0);
-                                _Grid_Tmp.Add(new Label { Text = _PriceTmp.time + j.ToString(), HorizontalOptions = LayoutOptions.EndAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"] }, 1, 0);
+                                _Grid_Tmp.Add(new Label { Text = _PriceTmp.time, HorizontalOptions = LayoutOptions.EndAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"] }, 1, 0);
                                 Grid_Price_0.Add(_Grid_Tmp, 0, j); LR_0.Text = _PriceTmp.time;
                                 j++;
                                 Grid_Price_0.Add(new Label { Text = "Green fee (Only)", HorizontalOptions = LayoutOptions.EndAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"] }, 0, j);
@@ -507,7 +507,7 @@ public partial class GCMoveTeetimePage : ContentPage
                             {
                                 j = 0;
                                 _Grid_Tmp.Add(new Label { Text = "Night Golf ", HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"], Margin = new Thickness(10, 0, 0, 0) }, 0, 0);
-                                _Grid_Tmp.Add(new Label { Text = _PriceTmp.time + j.ToString(), HorizontalOptions = LayoutOptions.EndAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"] }, 1, 0);
+                                _Grid_Tmp.Add(new Label { Text = _PriceTmp.time, HorizontalOptions = LayoutOptions.EndAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"] }, 1, 0);
                                 Grid_Price_1.Add(_Grid_Tmp, 0, j); LR_1.Text = _PriceTmp.time;
                                 j++;
                                 Grid_Price_1.Add(new Label { Text = "Green fee (Only)", HorizontalOptions = LayoutOptions.EndAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"] }, 0, j);
@@ -537,7 +537,7 @@ public partial class GCMoveTeetimePage : ContentPage
                             {
                                 j = 0;
                                 _Grid_Tmp.Add(new Label { Text = "Night Golf ", HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"], Margin = new Thickness(10, 0, 0, 0) }, 0, 0);
-                                _Grid_Tmp.Add(new Label { Text = _PriceTmp.time + j.ToString(), HorizontalOptions = LayoutOptions.EndAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"] }, 1, 0);
+                                _Grid_Tmp.Add(new Label { Text = _PriceTmp.time, HorizontalOptions = LayoutOptions.EndAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"] }, 1, 0);
                                 Grid_Price_2.Add(_Grid_Tmp, 0, j); LR_2.Text = _PriceTmp.time;
                                 j++;
                                 Grid_Price_2.Add(new Label { Text = "Green fee (Only)", HorizontalOptions = LayoutOptions.EndAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"] }, 0, j);
@@ -562,9 +562,10 @@ public partial class GCMoveTeetimePage : ContentPage
                 }
             }
 
-            // Promotion rows keep the flag exactly as the regular loop left it. The header tests
-            // below (0, 1, 0) mirror the regular ones. k counts rows in column 1 separately from
-            // j.
+            // Promotion rows start over at grid 0, which writes its header when the flag is 0,
+            // however many regular blocks there were. The header tests below (0, 1, 0) mirror the
+            // regular ones. k counts rows in column 1 separately from j.
+            QidPreformat = 0;
             if (_ListPricePM != null)
             {
                 foreach (ws_info_price _PriceTmp in _ListPricePM)
@@ -687,7 +688,7 @@ public partial class GCMoveTeetimePage : ContentPage
         try
         {
             _URL = string.Format("{0}WSInfoPricePromotion?cbcode={1}&date={2}", Function.GetApi(), cbcode, Function.DateToStr(date));
-            _Response = _Client.GetAsync(_URL).Result;
+            _Response = await _Client.GetAsync(_URL);
             return JsonConvert.DeserializeObject<List<ws_info_price>>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
         }
         catch
@@ -696,15 +697,14 @@ public partial class GCMoveTeetimePage : ContentPage
         }
     }
     /// <summary>
-    /// Returns the regular prices for the date, or null on any failure. Null skips the regular loop
-    /// and leaves the flag at 1.
+    /// Returns the regular prices for the date, or null on any failure. Null skips the regular loop.
     /// </summary>
     public async Task<List<ws_info_price>> WSInfoPriceRegular(string cbcode, DateTime? date)
     {
         try
         {
             _URL = string.Format("{0}WSInfoPriceRegular?cbcode={1}&date={2}", Function.GetApi(), cbcode, Function.DateToStr(date));
-            _Response = _Client.GetAsync(_URL).Result;
+            _Response = await _Client.GetAsync(_URL);
             return JsonConvert.DeserializeObject<List<ws_info_price>>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
         }
         catch
