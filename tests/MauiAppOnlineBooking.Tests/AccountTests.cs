@@ -41,11 +41,11 @@ public class AccountTests
     {
         using var s = new AppSession();
         s.SignUp(Email);
-        s.Phone.Tap("Account");
+        s.Responsive("RTRegister", () => s.Phone.Tap("Account"));
         Assert.Equal("GCAccountPage", s.PageName);
         Assert.Superset(new HashSet<string> { "Mr Tiger Woods", Email, "0812345678", "Thai" }, s.Phone.Texts().ToHashSet());
 
-        s.Phone.Tap("Edit Profile");
+        s.Responsive("MSNationalityGet", () => s.Phone.Tap("Edit Profile"));
         Assert.Equal("Tiger", s.Phone.Find<Entry>("Entry_fName").Text);
         Assert.Equal("Thai", s.Phone.Find<Picker>("Picker_Nationality").SelectedItem);
         s.Phone.Type("Entry_fName", "Rory");
@@ -57,7 +57,7 @@ public class AccountTests
         Assert.Equal(("Rory", "Woods", "Japanese", "0812345678"), (reg.FirstName, reg.LastName, reg.Nationality, reg.MobilePhone));
 
         s.Phone.Back();
-        s.Phone.Refresh();
+        s.Responsive("RTRegister", s.Phone.Refresh);
         Assert.Equal("GCAccountPage", s.PageName);
         Assert.Superset(new HashSet<string> { "Mr Rory Woods", "Japanese" }, s.Phone.Texts().ToHashSet());
         Assert.Empty(s.Phone.Errors);
@@ -69,7 +69,13 @@ public class AccountTests
         using var s = new AppSession();
         s.SignUp(Email);
         s.Phone.Tap("Account");
+        s.Drop("CourseInformation");
         s.Phone.Tap("Contact");
+        s.Answer("Error connect server.", "OK");
+        Assert.Empty(s.Phone.Errors);
+        s.Restore("CourseInformation");
+        s.Phone.Back();
+        s.Responsive("CourseInformation", () => s.Phone.Tap("Contact"));
         Assert.Equal("GCContactPage", s.PageName);
         Assert.Equal("info@talnera.example", s.Phone.Find<Label>("Label_Email").Text);
         Assert.Equal("http://www.talnera.example/", s.Phone.Find<Label>("Label_Website").Text);
@@ -150,7 +156,7 @@ public class AccountTests
         using var s = new AppSession();
         s.SignUp(Email);
         s.Phone.Tap("Account");
-        s.Phone.Tap("Edit Profile");
+        s.Responsive("RTRegister", () => s.Phone.Tap("Edit Profile"));
         s.Phone.Type("Entry_fName", "");
         s.Phone.Tap("Update");
         Assert.Null(s.Phone.CurrentAlert);

@@ -75,7 +75,7 @@ public partial class GCAccountPage : ContentPage
         try
         {
             _URL = string.Format("{0}RTRegister?qid={1}", Function.GetApiFix(), qid);
-            _Response = _Client.GetAsync(_URL).Result;
+            _Response = await _Client.GetAsync(_URL);
             if (_Response.IsSuccessStatusCode)
             {
                 string raw = await _Response.Content.ReadAsStringAsync();

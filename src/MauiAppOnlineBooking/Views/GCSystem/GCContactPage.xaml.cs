@@ -28,14 +28,20 @@ public partial class GCContactPage : ContentPage
     }
     public async void ContactList(string cbcode)
     {
-
-        _URL = string.Format($"{Function.GetApi()}CourseInformation?cbcode={cbcode}");
-        _Response = _Client.GetAsync(_URL).Result;
-        // The response text goes through ClearJsonString before it is parsed into
-        // course_information.
-        var data = JsonConvert.DeserializeObject<course_information>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
-        Label_Email.Text = data.email;
-        Label_Website.Text = data.website;
+        try
+        {
+            _URL = string.Format($"{Function.GetApi()}CourseInformation?cbcode={cbcode}");
+            _Response = await _Client.GetAsync(_URL);
+            // The response text goes through ClearJsonString before it is parsed into
+            // course_information.
+            var data = JsonConvert.DeserializeObject<course_information>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
+            Label_Email.Text = data.email;
+            Label_Website.Text = data.website;
+        }
+        catch
+        {
+            await DisplayAlert("Message", "Error connect server.", "OK");
+        }
     }
     async void Tap_PopAsync(object sender, EventArgs e)
     {

@@ -30,7 +30,7 @@ public partial class GCEditProfilePage : ContentPage
         // void, so the constructor does not wait for it.
         await Task.Delay(1000);
         Entry_Email.Text = Function.GetEmail();
-        _Nationality_List = MSNationalityGet().Result;
+        _Nationality_List = await MSNationalityGet();
         if (_Nationality_List != null)
         {
             List<string> d = new List<string>();
@@ -53,8 +53,8 @@ public partial class GCEditProfilePage : ContentPage
         if (string.IsNullOrEmpty(Entry_Title.Text)) { Entry_Title.Focus(); return; }
         if (string.IsNullOrEmpty(Entry_fName.Text)) { Entry_fName.Focus(); return; }
         if (string.IsNullOrEmpty(Entry_lName.Text)) { Entry_lName.Focus(); return; }
-        if (string.IsNullOrEmpty(Entry_Email.Text)) { Entry_Email.Focus(); return; }
-        if (!Function.IsValidEmail(Entry_Email.Text)) { await DisplayAlert("Message", "Invalid email format", "OK"); return; }
+        if (string.IsNullOrEmpty(Function.GetEmail())) { Entry_Email.Focus(); return; }
+        if (!Function.IsValidEmail(Function.GetEmail())) { await DisplayAlert("Message", "Invalid email format", "OK"); return; }
         // Both conditions are needed: SelectedIndex can stay -1 even after the list loads, and the
         // Count access assumes Start set a non-null list, since a failed nationality load leaves
         // it null.
@@ -76,7 +76,7 @@ public partial class GCEditProfilePage : ContentPage
         try
         {
             _URL = string.Format("{0}MSNationalityGet", Function.GetApiFix());
-            _Response = _Client.GetAsync(_URL).Result;
+            _Response = await _Client.GetAsync(_URL);
             if (_Response.IsSuccessStatusCode)
             {
                 string response = Function.ClearJsonString(await _Response.Content.ReadAsStringAsync());
@@ -135,7 +135,7 @@ public partial class GCEditProfilePage : ContentPage
         try
         {
             _URL = string.Format("{0}RTRegister?qid={1}", Function.GetApiFix(), qid);
-            _Response = _Client.GetAsync(_URL).Result;
+            _Response = await _Client.GetAsync(_URL);
             if (_Response.IsSuccessStatusCode)
             {
                 string response = Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()); rt_register_get rtget = new rt_register_get();
@@ -155,7 +155,10 @@ public partial class GCEditProfilePage : ContentPage
 
             }
         }
-        catch { }
+        catch
+        {
+            await DisplayAlert("Message", "Fail", "Close");
+        }
     }
     #endregion API Function 
     #region Normal Function 

@@ -183,8 +183,9 @@ public partial class GCRemoveAccount : ContentPage
             }
             await DisplayAlert("Message", Function.GetLgFormString(_DATA.error, 1), "OK");
         }
-        catch 
+        catch (Exception ex)
         {
+            await DisplayAlert("Message", ex.Message, "Close");
         }
     }
     private async void RemoveAccount(string qid, string email)
