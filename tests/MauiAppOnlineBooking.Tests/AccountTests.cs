@@ -71,8 +71,8 @@ public class AccountTests
         s.Phone.Tap("Account");
         s.Drop("CourseInformation");
         s.Phone.Tap("Contact");
-        s.Answer("Error connect server.", "OK");
         Assert.Empty(s.Phone.Errors);
+        s.Answer("Error connect server.", "OK");
         s.Restore("CourseInformation");
         s.Phone.Back();
         s.Responsive("CourseInformation", () => s.Phone.Tap("Contact"));
