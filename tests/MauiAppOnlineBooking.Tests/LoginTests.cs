@@ -1,3 +1,4 @@
+using BookingServer;
 using Master.Functions;
 using Xunit;
 
@@ -11,7 +12,16 @@ public class LoginTests
     public void New_profile_goes_through_the_course_list_to_the_home_tab()
     {
         using var s = new AppSession();
-        s.SignUp("new@golf.example");
+        s.Start();
+        s.LogIn("new@golf.example");
+        s.Phone.Type("Entry_Title", "Mr");
+        s.Phone.Type("Entry_fName", "Tiger");
+        s.Phone.Type("Entry_lName", "Woods");
+        s.Phone.Pick("Picker_Nationality", "Thai");
+        s.Phone.Type("Entry_MobilePhone", "0812345678");
+        // The course list opens at once and checks the connection without blocking the phone.
+        s.Responsive("CheckConnect", () => s.Phone.Tap("OK"));
+        s.Phone.Tap("Talnera Hills Golf Resort");
         Assert.Equal("GCHomePage", s.PageName);
         var reg = s.Registration("new@golf.example");
         Assert.Equal(("Tiger", "Woods", "Thai"), (reg.FirstName, reg.LastName, reg.Nationality));
@@ -24,14 +34,56 @@ public class LoginTests
         s.SignUp("known@golf.example");
         s.Restart();
         Assert.Equal("INLoginPage", s.PageName);
+        // The course settings fail: a message, and the user can go back and log in again.
+        s.Drop("MSGolfCourse");
         s.LogIn("known@golf.example");
+        s.Answer("Unable to access, please try again.", "OK");
+        s.Restore("MSGolfCourse");
+        s.Phone.Back();
+        // The logo fails: the login goes on without it.
+        s.Drop("MSSiteLogo");
+        s.LogIn("known@golf.example");
+        s.Restore("MSSiteLogo");
+        Assert.Empty(s.Phone.Errors);
         Assert.Equal("GCHomePage", s.PageName);
         Assert.Equal("TALNERA", s.Phone.Do(Function.GetGolfCourseCodeCurrent));
 
-        s.Restart();
+        // The start waits for the course and then its logo without freezing the phone.
+        // (Responsive cannot wrap a start: s.Phone is the new phone only once the start has settled.)
+        Hold course = new(), logo = new();
+        lock (s.State) { s.State.Held["MSGolfCourse"] = course; s.State.Held["MSSiteLogo"] = logo; }
+        var restart = Task.Run(s.Restart);
+        bool answered = restart.Wait(10000);
+        course.Release.TrySetResult();
+        answered = answered && logo.Reached.Task.Wait(10000) && Task.Run(() => s.Phone.Do(() => { })).Wait(2000);
+        lock (s.State) { s.State.Held.Remove("MSGolfCourse"); s.State.Held.Remove("MSSiteLogo"); }
+        logo.Release.TrySetResult();
+        restart.Wait();
+        Assert.True(answered, "The phone froze while the start asked for the course and its logo");
+        s.Phone.Settle();
         Assert.Null(s.Phone.CurrentAlert);
         Assert.Equal("GCHomePage", s.PageName);
         Assert.Equal("PNYGF", s.Phone.Do(Function.GetGolfCourseCodeCurrent));
+
+        // The logo fails: the start goes on without it.
+        s.Drop("MSSiteLogo");
+        s.Restart();
+        s.Restore("MSSiteLogo");
+        Assert.Empty(s.Phone.Errors);
+        Assert.Equal("GCHomePage", s.PageName);
+
+        // The course settings fail: an alert, and the start tries again.
+        s.Drop("MSGolfCourse");
+        s.Restart();
+        s.Restore("MSGolfCourse");
+        s.Answer("Error connect server. please try again", "OK");
+        Assert.Equal("GCHomePage", s.PageName);
+
+        // A profile without a pin is no valid login.
+        s.Registration("known@golf.example").Pin = null;
+        s.Restart();
+        s.Answer("Unable to access Please log in again.", "OK");
+        Assert.Equal("INLoginPage", s.PageName);
     }
 
     [Fact]

@@ -245,7 +245,7 @@ public partial class StartPage : ContentPage
             if (_Response.IsSuccessStatusCode)
             {
                 var rt = JsonConvert.DeserializeObject<Master.Api.rt_register_get>(Master.Functions.Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
-                if (rt == null || rt.pin_password == "")
+                if (rt == null || string.IsNullOrEmpty(rt.pin_password))
                 {
                     return false;
                 }
@@ -263,21 +263,26 @@ public partial class StartPage : ContentPage
     }
 
     /// <summary>
-    /// Nothing happens unless MSGolfCourseSet returns an empty string. That call must come first
-    /// because it sets the current course and the Api base that MSSiteLogo uses.
+    /// Any reply but an empty string from MSGolfCourseSet shows an alert and calls Start again. That
+    /// call must come first because it sets the current course and the Api base that MSSiteLogo uses.
     /// </summary>
     private async void GetGolfCourse()
     {
-        if(MSGolfCourseSet(Master.Functions.Function.GetProduction(), "PNYGF").Result == "")
+        if(await MSGolfCourseSet(Master.Functions.Function.GetProduction(), "PNYGF") == "")
         {
             Master.Functions.Function.SetGolfCourseCodeCurrent("PNYGF");
             Master.Functions.Function.SetGolfCourseType(Master.Functions.Function.GetGolfCourseCurrent(), "Member");
             Master.Functions.Function.SetSecondsCurrentGetOTP(Master.Functions.Function.GetSecondsGetOTP());
-            Master.Functions.Function.SetLogoCompanyCourseImage(MSSiteLogo("PNYGF").Result);
+            Master.Functions.Function.SetLogoCompanyCourseImage(await MSSiteLogo("PNYGF"));
             await Task.Delay(100);
             // Replacing MainPage drops the navigation stack, so there is no way back to the start
             // or login pages.
             Microsoft.Maui.Controls.Application.Current.MainPage = new ShellPage();
+        }
+        else
+        {
+            await DisplayAlert("Message", "Error connect server. please try again", "OK");
+            Start();
         }
     }
 
@@ -294,7 +299,7 @@ public partial class StartPage : ContentPage
         try
         {
             _URL = string.Format("{0}MSGolfCourse?Type={1}&id={2}", Master.Functions.Function.GetApiFix(), type, classId);
-            _Response = _Client.GetAsync(_URL).Result;
+            _Response = await _Client.GetAsync(_URL);
             if (_Response.IsSuccessStatusCode)
             {
                 Master.Api.ms_golf_course rt = JsonConvert.DeserializeObject<Master.Api.ms_golf_course>
@@ -332,17 +337,24 @@ public partial class StartPage : ContentPage
     #region MSSiteLogo
     /// <summary>
     /// Uses GetApi rather than GetApiFix, so MSGolfCourseSet must have stored the course Api first.
-    /// Exceptions are not caught here.
+    /// Returns an empty string (no logo) on any exception, so the login goes on.
     /// </summary>
     public async Task<string> MSSiteLogo(string cbcode)
     {
-        _URL = string.Format("{0}MSSiteLogo?cbcode={1}", Master.Functions.Function.GetApi(), cbcode);
-        _Response = _Client.GetAsync(_URL).Result;
-        var rt = JsonConvert.DeserializeObject<Master.Api.ms_rt>
-        (
-           (Master.Functions.Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()))
-        );
-        return rt.success;
+        try
+        {
+            _URL = string.Format("{0}MSSiteLogo?cbcode={1}", Master.Functions.Function.GetApi(), cbcode);
+            _Response = await _Client.GetAsync(_URL);
+            var rt = JsonConvert.DeserializeObject<Master.Api.ms_rt>
+            (
+               (Master.Functions.Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()))
+            );
+            return rt.success;
+        }
+        catch
+        {
+            return "";
+        }
     }
     #endregion
 

@@ -34,11 +34,11 @@ public partial class INGolfCoursePage : ContentPage
         Start();
     }
 
-    private void Start()
+    private async void Start()
     {
-        // Blocks the UI thread until the connection check finishes, because a constructor cannot
-        // await.
-        res_connect = _Functions.CheckConnectFix().Result;
+        // Awaited, so the page opens at once and the UI thread stays free during the connection
+        // check.
+        res_connect = await _Functions.CheckConnectFix();
         if (res_connect == "1")
         {
             GetGolfCourse();
@@ -94,9 +94,8 @@ public partial class INGolfCoursePage : ContentPage
                         data = await _Response.Content.ReadAsStringAsync();
                         data = Function.ClearJsonString(data);
                         // Builds "id_name_image"; CourseAuto takes part 0 as the course id and
-                        // part 2 as the image. A name containing an underscore moves the image to
-                        // a later part and puts part of the name in slot 2.
-                        golfID = a.id + "_" + a.name + "_" + data;
+                        // part 2 as the image, so underscores in the name become spaces.
+                        golfID = a.id + "_" + a.name?.Replace('_', ' ') + "_" + data;
                     }
                     CourseAuto(golfID);
                 }
@@ -134,7 +133,7 @@ public partial class INGolfCoursePage : ContentPage
 
             var frame = new Frame
             {
-                ClassId = a.id + "_" + a.name + "_" + data,
+                ClassId = a.id + "_" + a.name?.Replace('_', ' ') + "_" + data,
                 Style = (Style)Application.Current.Resources["Style_Frame_ReportList"],
                 Margin = new Thickness(0, 0, 0, 10),
                 Content = new StackLayout
@@ -252,7 +251,8 @@ public partial class INGolfCoursePage : ContentPage
             string[] classId_split = img.ClassId.Split('_');
             if (classId_split[3] == "star.png")
             {
-                await CreateMSIndividualFavorite(classId_split[1]);
+                if (!await CreateMSIndividualFavorite(classId_split[1]))
+                    await DisplayAlert("Message", "Unable to access, please try again.", "OK");
                 // Reloading the list redraws the icons so the star matches the new favourite
                 // state.
                 GetGolfCourse();
@@ -263,7 +263,10 @@ public partial class INGolfCoursePage : ContentPage
                 GetGolfCourse();
             }
         }
-        catch { }
+        catch
+        {
+            await DisplayAlert("Message", "Unable to access, please try again.", "OK");
+        }
     }
 
 

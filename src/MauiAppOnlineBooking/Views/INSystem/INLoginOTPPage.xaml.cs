@@ -238,8 +238,9 @@ public partial class INLoginOTPPage : ContentPage
                 await DisplayAlert("Message", Function.GetLgFormString(data2.error, 1), "OK");
             }
         }
-        catch
+        catch (Exception ex)
         {
+            await DisplayAlert("Message", ex.Message, "Close");
         }
 
     }
@@ -271,7 +272,7 @@ public partial class INLoginOTPPage : ContentPage
     private async void GetGolfCourse()
     {
         // Only on success: stores the code, sets the member type, refills the resend seconds,
-        // loads the logo and replaces the page root.
+        // loads the logo and replaces the page root; otherwise a message is shown.
         if(MSGolfCourseSet(Function.GetProduction(), "TALNERA").Result == "")
         {
             Function.SetGolfCourseCodeCurrent("TALNERA");
@@ -281,6 +282,10 @@ public partial class INLoginOTPPage : ContentPage
             // must run afterwards.
             Function.SetLogoCompanyCourseImage(MSSiteLogo("TALNERA").Result);
             Application.Current!.MainPage = new ShellPage();
+        }
+        else
+        {
+            await DisplayAlert("Message", "Unable to access, please try again.", "OK");
         }
     }
 
@@ -323,15 +328,23 @@ public partial class INLoginOTPPage : ContentPage
     }
     public async Task<string> MSSiteLogo(string cbcode)
     {
-        // Uses the course API set by MSGolfCourseSet, not the fixed API used by the other calls.
-        _URL = string.Format("{0}MSSiteLogo?cbcode={1}", Function.GetApi(),
-                                                                  cbcode);
-        _Response = _Client.GetAsync(_URL).Result;
-        var data = await _Response.Content.ReadAsStringAsync();
-        data = Function.ClearJsonString(data);
-        var data2 = JsonConvert.DeserializeObject<ms_rt>(data);
+        try
+        {
+            // Uses the course API set by MSGolfCourseSet, not the fixed API used by the other calls.
+            _URL = string.Format("{0}MSSiteLogo?cbcode={1}", Function.GetApi(),
+                                                                      cbcode);
+            _Response = _Client.GetAsync(_URL).Result;
+            var data = await _Response.Content.ReadAsStringAsync();
+            data = Function.ClearJsonString(data);
+            var data2 = JsonConvert.DeserializeObject<ms_rt>(data);
 
-        return data2.success;
+            return data2.success;
+        }
+        catch
+        {
+            // No logo, so the login goes on.
+            return "";
+        }
     }
 
     /// <summary>
