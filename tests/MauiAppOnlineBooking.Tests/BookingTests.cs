@@ -41,7 +41,7 @@ public class BookingTests
         s.Phone.Tap("Continue");
         s.Phone.Tap(payment);
         s.Phone.Check("CheckBox_TermsofUse");
-        s.Phone.Tap("Booking");
+        s.Responsive("CheckConnect", () => s.Phone.Tap("Booking"));
     }
 
     /// <summary>The alert's message, after pressing its first button.</summary>
@@ -54,6 +54,10 @@ public class BookingTests
     }
 
     static string Text(AppSession s, string label) => s.Phone.Do(() => s.Phone.Find<Label>(label).Text);
+
+    /// <summary>The texts of each row grid (a block's head, a price) in a price grid of the booking page.</summary>
+    static string[] PriceRows(AppSession s, string grid) =>
+        s.Phone.Do(() => s.Phone.Find<Grid>(grid).Children.OfType<Grid>().Select(g => string.Concat(g.Children.OfType<Label>().Select(l => l.Text))).ToArray());
 
     static bool Shown(AppSession s, string name) => s.Phone.Do(() => s.Phone.Find<VisualElement>(name).IsVisible);
 
@@ -73,8 +77,8 @@ public class BookingTests
         s.Phone.Pick("Picker_TypeGolfer_0_0", "Visitor");
         s.Phone.Pick("Picker_TypeGolfer_0_1", "Member");
         s.Phone.Type("Entry_Verify_Member_0_1", "T2001");
-        s.Phone.Tap("Check");
-        s.Phone.Tap("Continue");
+        s.Responsive("WSMemberVerify", () => s.Phone.Tap("Check"));
+        s.Responsive("WSBookTimeGetRent", () => s.Phone.Tap("Continue"));
         Assert.Equal("GCRentPage", s.PageName);
         s.Phone.Pick("Picker_RentCount_0_0", "1");
         Assert.Equal(("Cart", "800.00"), (Text(s, "Label_RentType_0_0"), Text(s, "Label_Summary")));
@@ -84,14 +88,17 @@ public class BookingTests
         var texts = s.Phone.Texts();
         string[] summary = [Date, "07:02(A)", "2 Golfers", "Visitor", "2,800.00 THB", "Member", "T2001", "900.00 THB", "3,700.00", "Cart 1", "1 Teetime", "3,700.00"];
         Assert.Equal(summary, texts.Where(summary.Contains));
+        s.Responsive("MSConfigMsg", () => s.Phone.Tap("Terms of Use"));
+        Assert.Contains("Pay within 20 minutes or the booking lapses.", s.Phone.Screen());
+        s.Phone.Back();
         s.Phone.Tap("Credit Card");
         s.Phone.Check("CheckBox_TermsofUse");
-        s.Phone.Tap("Booking");
+        s.Responsive("WSBookTime", () => s.Phone.Tap("Booking"));
 
         Assert.Equal("GCPayment", s.PageName);
         var b = Assert.Single(s.State.Bookings);
         Assert.EndsWith($"/course/TALNERA/pay?cbcode=TALNERA&voucher={b.Voucher}&payment_type=cr", s.Phone.LastUrl);
-        Assert.True(s.State.MarkPaid(b.Voucher));
+        s.Responsive("WSBookTimeGetVoucher", () => Assert.True(s.State.MarkPaid(b.Voucher)));
         Until(s, () => Shown(s, "Frame_Success"), 10);
         Assert.Equal((b.Voucher, Date, "07:02(A) (2 Golfers) ", "Paid", b.PayDate.Value.ToString("dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture), "3,700.00"),
             (Text(s, "Label_Voucher"), Text(s, "Label_Date"), Text(s, "Label_Teetime"), Text(s, "Label_Status"), Text(s, "Label_PayDate"), Text(s, "Label_SumPrice")));
@@ -145,7 +152,12 @@ public class BookingTests
     public void One_golfer_is_too_few_where_the_course_takes_two()
     {
         using var s = new AppSession();
-        ToGolfers(s, "Pine Valley Golf Field", "07:04");
+        // Without the regular prices the promotion blocks still get their heads.
+        s.Drop("WSInfoPriceRegular");
+        ToBookingPage(s, "Pine Valley Golf Field");
+        Assert.Equal(("Promotion 06:00-10:56", "Promotion 17:00-19:56"), (PriceRows(s, "Grid_Price_0")[0], PriceRows(s, "Grid_Price_1")[0]));
+        s.Phone.Tap("07:04");
+        s.Phone.Tap("Continue");
         s.Phone.Pick("Picker_TypeGolfer_0_0", "Visitor");
         s.Phone.Tap("Continue");
         Assert.Equal($"Select golfers: {Date} 07:04(A)  Golfers 2-4", Answer(s));
@@ -177,7 +189,7 @@ public class BookingTests
         s.Phone.Pick("Picker_TypeGolfer_0_0", "Visitor");
         s.Phone.Tap("Continue");
         s.Phone.Tap("Continue");
-        s.Phone.Tap("Booking");
+        s.Responsive("MSUrlPaymentGet", () => s.Phone.Tap("Booking"));
         Assert.Equal("Choose a payment method", Answer(s));
         s.Phone.Tap("Thai QR");
         s.Phone.Tap("Booking");

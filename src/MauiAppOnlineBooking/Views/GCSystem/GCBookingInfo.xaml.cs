@@ -46,9 +46,9 @@ public partial class GCBookingInfo : ContentPage
 
     private async void Clicked_Booking(object sender, EventArgs e)
     {
-        // Blocks on the lookup before any validation, so the payment URL is fetched on every tap,
+        // Awaits the lookup before any validation, so the payment URL is fetched on every tap,
         // even when the user is then told to pick a method or accept the terms.
-        Function.SetMSUrlPayment(MSUrlPaymentGet(Function.GetGolfCourseCodeCurrent(), Function.GetProduction()).Result);
+        Function.SetMSUrlPayment(await MSUrlPaymentGet(Function.GetGolfCourseCodeCurrent(), Function.GetProduction()));
 
         if (string.IsNullOrEmpty(Function.GetPaymentType()))
         {
@@ -68,7 +68,7 @@ public partial class GCBookingInfo : ContentPage
             loading = new LoadingPopup();
             popupService.ShowPopup(loading);
             await Task.Delay(1000);
-            res_connect = _Functions.CheckConnectFix().Result;
+            res_connect = await _Functions.CheckConnectFix();
             if (res_connect == "1")
             {
                 SendBookingTeetime(_List_ws_book_time);
@@ -218,7 +218,7 @@ public partial class GCBookingInfo : ContentPage
         {
             _URL = String.Format("{0}WSBookTime", Function.GetApi());
             var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(list_book_teetime), Encoding.UTF8, "application/json");
-            _Response = _Client.PostAsync(_URL, content).Result;
+            _Response = await _Client.PostAsync(_URL, content);
             if (_Response.IsSuccessStatusCode)
             {
                 ws_book_time_rt json = Newtonsoft.Json.JsonConvert.DeserializeObject<ws_book_time_rt>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
@@ -261,7 +261,7 @@ public partial class GCBookingInfo : ContentPage
         try
         {
             _URL = String.Format("{0}MSUrlPaymentGet?cbcode={1}&type={2}", Function.GetApi(), cbcode, type);
-            _Response = _Client.GetAsync(_URL).Result;
+            _Response = await _Client.GetAsync(_URL);
             ms_rt json = Newtonsoft.Json.JsonConvert.DeserializeObject<ms_rt>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
             if (json != null)
             {

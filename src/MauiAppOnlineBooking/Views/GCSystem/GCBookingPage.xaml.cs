@@ -356,7 +356,9 @@ public partial class GCBookingPage : ContentPage
             }
 
             // Promotion rows use column 1 and their own row counter j, next to the regular rows in
-            // column 0 of the same grid.
+            // column 0 of the same grid. p starts at 0 whatever the regular rows left, so the first
+            // promotion block, which tests p == 0, draws its head.
+            p = 0;
             if ( _ListPrice !=null)
             {
                 foreach (ws_info_price info in _ListPrice)
@@ -409,7 +411,7 @@ public partial class GCBookingPage : ContentPage
             }, 0, 0);
             StackLayout_Details.Add(new Label()
             {
-                Text = headTimeWithRow ? info.time + row.ToString() : info.time,
+                Text = info.time,
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 FontSize = 12,
                 Style = (Style)Application.Current.Resources["Style_Label_Head"]

@@ -142,9 +142,9 @@ public partial class GCGolferSelectPage : ContentPage
             string msg = CheckMemberIDAlready(Entry_Verify_Member.Text);
             if (string.IsNullOrEmpty(msg))
             {
-                // .Result blocks the UI thread until the verify call returns. The date is the tee
+                // The verify call is awaited, so the page answers meanwhile. The date is the tee
                 // time's own, from its qid.
-                ms_rt = WSMemberVerify(Function.GetGolfCourseCodeCurrent(), Function.QidTeetimeToDate(_ListTeetime[short.Parse(classId.Split('_')[2])].qid), Entry_Verify_Member.Text).Result;
+                ms_rt = await WSMemberVerify(Function.GetGolfCourseCodeCurrent(), Function.QidTeetimeToDate(_ListTeetime[short.Parse(classId.Split('_')[2])].qid), Entry_Verify_Member.Text);
                 if (ms_rt != null)
                 {
                     // Success needs an empty error and a non-empty success field; anything else
@@ -228,7 +228,7 @@ public partial class GCGolferSelectPage : ContentPage
             _URL = string.Format("{0}WSMemberVerify?cbcode={1}&date={2}&member_id={3}"
             , Function.GetApi(), cbcode, date, member_id);
 
-            _Response = _Client.GetAsync($"{_URL}").Result;
+            _Response = await _Client.GetAsync($"{_URL}");
             string clear_str = await _Response.Content.ReadAsStringAsync();
 
             clear_str = Function.ClearJsonString(clear_str);

@@ -73,8 +73,8 @@ public partial class GCPayment : ContentPage
                 voucher);
 
 
-                // .Result blocks the calling thread until each poll's response arrives.
-                _Response = _Client.GetAsync(_URL).Result;
+                // Each poll's response is awaited, so the page and its buttons answer meanwhile.
+                _Response = await _Client.GetAsync(_URL);
 
                 if (_Response.IsSuccessStatusCode)
                 {
@@ -137,9 +137,9 @@ public partial class GCPayment : ContentPage
             Label_Voucher.Text = item.voucher;
             Label_Date.Text = Master.Functions.Function.DateToStr(Master.Functions.Function.DatetimeToDatetime(item.teetime));
 
-            // With count starting at 0, a comma is added before the 2nd, 4th, and so on tee time,
-            // so three rows read "A B, C".
-            if (count % 2 != 0) Label_Teetime.Text += ", ";
+            // With count starting at 0, a comma is added before every tee time but the first, so
+            // three rows read "A, B, C".
+            if (count != 0) Label_Teetime.Text += ", ";
 
             Label_Teetime.Text += Master.Functions.Function.DateTimeToTime
                 (Master.Functions.Function.DatetimeToDatetime(item.teetime))

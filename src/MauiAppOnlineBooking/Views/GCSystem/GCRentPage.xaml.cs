@@ -44,9 +44,9 @@ public partial class GCRentPage : ContentPage
 
     public async Task<List<ws_rent>> SetTypeRentList(string cbcode)
     {
-        // .Result blocks the calling thread until the web service answers. A null result leaves
-        // every row hidden.
-        _TypeRentList = WSBookTimeGetRent(cbcode).Result;
+        // The page shows at once and the rows fill in when the web service answers. A null result
+        // leaves every row hidden and says the rentals could not be loaded.
+        _TypeRentList = await WSBookTimeGetRent(cbcode);
 
         if (_TypeRentList != null)
         {
@@ -95,6 +95,10 @@ public partial class GCRentPage : ContentPage
                     Rent_Round++;
                 }
             }
+        }
+        else
+        {
+            await DisplayAlert("Message", "Error connect server.", "OK");
         }
 
         return _TypeRentString;
@@ -165,7 +169,7 @@ public partial class GCRentPage : ContentPage
                 Function.GetApi(),
                 cbcode);
 
-            _Response = _Client.GetAsync(_URL).Result;
+            _Response = await _Client.GetAsync(_URL);
 
             return JsonConvert.DeserializeObject<List<ws_rent>>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
         }

@@ -15,9 +15,9 @@ namespace MauiAppOnlineBooking.Views.GCSystem
 			InitializeComponent();
 			
 			var htmlSource = new HtmlWebViewSource();
-			// The page body is built once here, blocking on the request, so the WebView shows
-			// whatever text came back; on any failure that is an empty div.
-			htmlSource.Html = $"<HTML style='height: 100%;'><BODY  style='height: 100%;'><div>{  MSConfigMsg(Function.GetGolfCourseCodeCurrent(), "Conditions").Result}</div></BODY></HTML>";
+			// The page opens at once and the body is set when the request returns, so the WebView
+			// shows whatever text came back; on any failure that is an empty div.
+			Dispatcher.Dispatch(async () => htmlSource.Html = $"<HTML style='height: 100%;'><BODY  style='height: 100%;'><div>{ await MSConfigMsg(Function.GetGolfCourseCodeCurrent(), "Conditions")}</div></BODY></HTML>");
 			VerticalStackLayout_TermsOfUser.Source = htmlSource;
 		}
 
@@ -32,9 +32,8 @@ namespace MauiAppOnlineBooking.Views.GCSystem
 			{
 				_URL = $"{Function.GetApi()}MSConfigMsg?cbcode={cbcode}&topic={topic}";
 
-				// Blocks on the request; any network or HTTP failure lands in the catch and yields
-				// an empty string.
-				_Response = _Client.GetAsync(_URL).Result;
+				// Any network or HTTP failure lands in the catch and yields an empty string.
+				_Response = await _Client.GetAsync(_URL);
 
 				return ClearJsonStringTermsOfUser(await _Response.Content.ReadAsStringAsync());
 			}
