@@ -155,7 +155,7 @@ public class BookingTests
         // Without the regular prices the promotion blocks still get their heads.
         s.Drop("WSInfoPriceRegular");
         ToBookingPage(s, "Pine Valley Golf Field");
-        Assert.Equal(("Promotion 06:00-10:56", "Promotion 17:00-19:56"), (PriceRows(s, "Grid_Price_0")[0], PriceRows(s, "Grid_Price_1")[0]));
+        Assert.Equal(("Promotion 06:00-10:56", "Promotion 17:00-19:56"), (PriceRows(s, "Grid_Price_0").FirstOrDefault(), PriceRows(s, "Grid_Price_1").FirstOrDefault()));
         s.Phone.Tap("07:04");
         s.Phone.Tap("Continue");
         s.Phone.Pick("Picker_TypeGolfer_0_0", "Visitor");
