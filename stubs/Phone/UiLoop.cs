@@ -17,7 +17,7 @@ sealed class UiLoop : SynchronizationContext
     readonly TaskCompletionSource done = new(TaskCreationOptions.RunContinuationsAsynchronously);
     int busy;        // items queued or running
     int operations;  // async void methods still running (they call OperationStarted/Completed)
-    readonly ConcurrentDictionary<Activity, bool> requests = new(); // the app's HTTP requests awaiting a reply
+    readonly ConcurrentDictionary<Activity, long> requests = new(); // the app's HTTP requests awaiting a reply, by start
     readonly ActivityListener http;
     long lastWork = Environment.TickCount64, lastOperationChange = Environment.TickCount64;
 
@@ -29,8 +29,8 @@ sealed class UiLoop : SynchronizationContext
         {
             ShouldListenTo = source => source.Name == "System.Net.Http",
             Sample = (ref ActivityCreationOptions<ActivityContext> _) => ActivitySamplingResult.AllData,
-            ActivityStarted = a => { requests[a] = true; lastOperationChange = Environment.TickCount64; },
-            ActivityStopped = a => { requests.TryRemove(a, out _); lastOperationChange = Environment.TickCount64; },
+            ActivityStarted = a => requests[a] = Environment.TickCount64,
+            ActivityStopped = a => requests.TryRemove(a, out _),
         };
         ActivitySource.AddActivityListener(http);
     }
@@ -67,8 +67,8 @@ sealed class UiLoop : SynchronizationContext
 
     /// <summary>
     /// Waits until nothing has run for quietMs and the async void methods started since `baseline`
-    /// was taken have finished and no HTTP reply is awaited (or they wait for the user, or have not
-    /// changed for longMs: a countdown loop, say). Timers are not seen otherwise.
+    /// was taken have finished (or wait for the user, or have not changed for longMs: a countdown
+    /// loop, say), and no HTTP reply is awaited (or for longMs already). Timers are not seen otherwise.
     /// </summary>
     public void WaitForIdle(int baseline, Func<bool> waitingForUser, long deadline, int quietMs = 150, int longMs = 2500)
     {
@@ -76,7 +76,8 @@ sealed class UiLoop : SynchronizationContext
         {
             long now = Environment.TickCount64;
             if (Volatile.Read(ref busy) == 0 && now - lastWork >= quietMs &&
-                (Operations <= baseline && requests.IsEmpty || now - lastOperationChange >= longMs || waitingForUser()))
+                (Operations <= baseline || now - lastOperationChange >= longMs || waitingForUser()) &&
+                requests.Values.All(started => now - started >= longMs))
                 return;
             Thread.Sleep(10);
         }
