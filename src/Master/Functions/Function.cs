@@ -27,7 +27,7 @@ namespace Master.Functions
         /// Uses the same "SecondsGetOTP" key as GetSecondsGetOTP, but defaults to 0 where that
         /// method defaults to 60, so an unset key reads differently through each.
         /// </summary>
-        public static int ppp 
+        public static int SecondsGetOTP 
         { 
             get 
             { 
@@ -39,7 +39,7 @@ namespace Master.Functions
             } 
         }
 
-        public static string SetPromotionStorage 
+        public static string PromotionStorage 
         { 
             get { return Preferences.Get("PromotionStorage", ""); }
             set { Preferences.Set("PromotionStorage", value); }
