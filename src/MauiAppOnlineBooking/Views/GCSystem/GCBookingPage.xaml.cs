@@ -316,7 +316,7 @@ public partial class GCBookingPage : ContentPage
             List<ws_info_price> _ListPrice = await WSInfoPricePromotion(Function.GetGolfCourseCodeCurrent(), DatePicker_teetime.Date);
             short i = 0;
             short j = 0;
-            short p = 1;
+            short headToggle = 1;
 
             if (_ListPriceRegular != null)
             {
@@ -329,54 +329,54 @@ public partial class GCBookingPage : ContentPage
                         // the third block are dropped.
                         if (LR_0.Text == null || info.time == LR_0.Text)
                         {
-                            // p toggles between blocks so that showHead is true only on the first
-                            // row of each new block; e.g. the first time gives p == 1, draws the
-                            // head and then sets p = 0.
-                            i = AddPriceRow(Grid_Price_0, LR_0, info, 0, i, p == 1, "Night Golf ", true);
-                            p = 0;
+                            // headToggle flips between blocks so that showHead is true only on
+                            // the first row of each new block; e.g. the first time gives
+                            // headToggle == 1, draws the head and then sets headToggle = 0.
+                            i = AddPriceRow(Grid_Price_0, LR_0, info, 0, i, headToggle == 1, "Night Golf ", true);
+                            headToggle = 0;
                         }
                         else if (LR_1.Text == null || info.time == LR_1.Text)
                         {
-                            i = AddPriceRow(Grid_Price_1, LR_1, info, 0, i, p == 0, "Night Golf ", true);
-                            p = 1;
+                            i = AddPriceRow(Grid_Price_1, LR_1, info, 0, i, headToggle == 0, "Night Golf ", true);
+                            headToggle = 1;
                         }
                         else if (LR_2.Text == null || info.time == LR_2.Text)
                         {
-                            i = AddPriceRow(Grid_Price_2, LR_2, info, 0, i, p == 1, "Night Golf ", true);
-                            p = 0;
+                            i = AddPriceRow(Grid_Price_2, LR_2, info, 0, i, headToggle == 1, "Night Golf ", true);
+                            headToggle = 0;
                         }
                     }
                 }
                 else
                 {
-                    // With an empty regular list p is 0, so the first promotion block, which tests
-                    // p == 0, still draws its head.
-                    p = 0;
+                    // With an empty regular list headToggle is 0, so the first promotion block,
+                    // which tests headToggle == 0, still draws its head.
+                    headToggle = 0;
                 }
             }
 
             // Promotion rows use column 1 and their own row counter j, next to the regular rows in
-            // column 0 of the same grid. p starts at 0 whatever the regular rows left, so the first
-            // promotion block, which tests p == 0, draws its head.
-            p = 0;
+            // column 0 of the same grid. headToggle starts at 0 whatever the regular rows left, so the
+            // first promotion block, which tests headToggle == 0, draws its head.
+            headToggle = 0;
             if ( _ListPrice !=null)
             {
                 foreach (ws_info_price info in _ListPrice)
                 {
                     if (LP_0.Text == null || info.time == LP_0.Text)
                     {
-                        j = AddPriceRow(Grid_Price_0, LP_0, info, 1, j, p == 0, "Promotion ", false);
-                        p = 1;
+                        j = AddPriceRow(Grid_Price_0, LP_0, info, 1, j, headToggle == 0, "Promotion ", false);
+                        headToggle = 1;
                     }
                     else if (LP_1.Text == null || info.time == LP_1.Text)
                     {
-                        j = AddPriceRow(Grid_Price_1, LP_1, info, 1, j, p == 1, "Promotion ", false);
-                        p = 0;
+                        j = AddPriceRow(Grid_Price_1, LP_1, info, 1, j, headToggle == 1, "Promotion ", false);
+                        headToggle = 0;
                     }
                     else if (LP_2.Text == null || info.time == LP_2.Text)
                     {
-                        j = AddPriceRow(Grid_Price_2, LP_2, info, 1, j, p == 0, "Promotion ", false);
-                        p = 1;
+                        j = AddPriceRow(Grid_Price_2, LP_2, info, 1, j, headToggle == 0, "Promotion ", false);
+                        headToggle = 1;
                     }
                 }
             }

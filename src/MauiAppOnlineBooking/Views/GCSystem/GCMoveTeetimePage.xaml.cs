@@ -430,7 +430,7 @@ public partial class GCMoveTeetimePage : ContentPage
             short k = 0;
             // Alternating flag that decides whether a block header is written. It starts at 1 so
             // the first regular block in grid 0 gets its header. Each branch flips it afterwards.
-            short QidPreformat = 1;
+            short headToggle = 1;
 
             if (_ListPriceRT != null)
             {
@@ -438,7 +438,7 @@ public partial class GCMoveTeetimePage : ContentPage
                 {
                     // With no regular prices the flag becomes 0, which is the value the first
                     // promotion block in grid 0 needs to write its header.
-                    QidPreformat = 0;
+                    headToggle = 0;
                 }
                 else
                 {
@@ -469,7 +469,7 @@ public partial class GCMoveTeetimePage : ContentPage
                         {
                             // Header case: j restarts at 0. The title goes in row 0 and "Green fee
                             // (Only)" in row 1, so the first price lands in row 2.
-                            if (QidPreformat == 1)
+                            if (headToggle == 1)
                             {
                                 j = 0;
                                 _Grid_Tmp.Add(new Label { Text = "Night Golf ", HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"], Margin = new Thickness(10, 0, 0, 0) }, 0, 0);
@@ -497,13 +497,13 @@ public partial class GCMoveTeetimePage : ContentPage
                                 _Grid_Tmp.Add(new Label { Text = Function.NumberFormat(_PriceTmp.price.ToString()), TextColor = _PriceTmp.golfer_name == "Package" ? Color.FromHex("#ff0000") : Color.FromHex("#000000"), FontSize = 12, HorizontalOptions = LayoutOptions.EndAndExpand, Margin = new Thickness(10, 0, 0, 0) }, 1, 0);
                                 Grid_Price_0.Add(_Grid_Tmp, 0, j);
                             }
-                            QidPreformat = 0;
+                            headToggle = 0;
                         }
                         else if (LR_1.Text == null || _PriceTmp.time == LR_1.Text)
                         {
                             // Grid 1 writes its header when the flag is 0, the opposite of grid 0,
                             // because the previous branch left it at 0.
-                            if (QidPreformat == 0)
+                            if (headToggle == 0)
                             {
                                 j = 0;
                                 _Grid_Tmp.Add(new Label { Text = "Night Golf ", HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"], Margin = new Thickness(10, 0, 0, 0) }, 0, 0);
@@ -527,13 +527,13 @@ public partial class GCMoveTeetimePage : ContentPage
                                 _Grid_Tmp.Add(new Label { Text = Function.NumberFormat(_PriceTmp.price.ToString()), TextColor = _PriceTmp.golfer_name == "Package" ? Color.FromHex("#ff0000") : Color.FromHex("#000000"), FontSize = 12, HorizontalOptions = LayoutOptions.EndAndExpand, Margin = new Thickness(10, 0, 0, 0) }, 1, 0);
                                 Grid_Price_1.Add(_Grid_Tmp, 0, j);
                             }
-                            QidPreformat = 1;
+                            headToggle = 1;
                         }
                         else if (LR_2.Text == null || _PriceTmp.time == LR_2.Text)
                         {
                             // Grid 2 follows the same pattern as grid 0 and writes its header when
                             // the flag is 1.
-                            if (QidPreformat == 1)
+                            if (headToggle == 1)
                             {
                                 j = 0;
                                 _Grid_Tmp.Add(new Label { Text = "Night Golf ", HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"], Margin = new Thickness(10, 0, 0, 0) }, 0, 0);
@@ -556,7 +556,7 @@ public partial class GCMoveTeetimePage : ContentPage
                                 Grid_Price_2.Add(_Grid_Tmp, 0, j);
                             }
 
-                            QidPreformat = 0;
+                            headToggle = 0;
                         }
                     }
                 }
@@ -565,7 +565,7 @@ public partial class GCMoveTeetimePage : ContentPage
             // Promotion rows start over at grid 0, which writes its header when the flag is 0,
             // however many regular blocks there were. The header tests below (0, 1, 0) mirror the
             // regular ones. k counts rows in column 1 separately from j.
-            QidPreformat = 0;
+            headToggle = 0;
             if (_ListPricePM != null)
             {
                 foreach (ws_info_price _PriceTmp in _ListPricePM)
@@ -592,7 +592,7 @@ public partial class GCMoveTeetimePage : ContentPage
                     // grid n with a different regular time.
                     if (LP_0.Text == null || _PriceTmp.time == LP_0.Text)
                     {
-                        if (QidPreformat == 0)
+                        if (headToggle == 0)
                         {
                             k = 0;
                             _Grid_Tmp.Add(new Label { Text = "Promotion ", HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"], Margin = new Thickness(10, 0, 0, 0) }, 0, 0);
@@ -614,11 +614,11 @@ public partial class GCMoveTeetimePage : ContentPage
                             _Grid_Tmp.Add(new Label { Text = Function.NumberFormat(_PriceTmp.price.ToString()), TextColor = _PriceTmp.golfer_name == "Package" ? Color.FromHex("#ff0000") : Color.FromHex("#000000"), FontSize = 12, HorizontalOptions = LayoutOptions.EndAndExpand, Margin = new Thickness(10, 0, 0, 0) }, 1, 0);
                             Grid_Price_0.Add(_Grid_Tmp, 1, k);
                         }
-                        QidPreformat = 1;
+                        headToggle = 1;
                     }
                     else if (LP_1.Text == null || _PriceTmp.time == LP_1.Text)
                     {
-                        if (QidPreformat == 1)
+                        if (headToggle == 1)
                         {
                             k = 0;
                             _Grid_Tmp.Add(new Label { Text = "Promotion ", HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"], Margin = new Thickness(10, 0, 0, 0) }, 0, 0);
@@ -640,11 +640,11 @@ public partial class GCMoveTeetimePage : ContentPage
                             _Grid_Tmp.Add(new Label { Text = Function.NumberFormat(_PriceTmp.price.ToString()), TextColor = _PriceTmp.golfer_name == "Package" ? Color.FromHex("#ff0000") : Color.FromHex("#000000"), FontSize = 12, HorizontalOptions = LayoutOptions.EndAndExpand, Margin = new Thickness(10, 0, 0, 0) }, 1, 0);
                             Grid_Price_1.Add(_Grid_Tmp, 1, k);
                         }
-                        QidPreformat = 0;
+                        headToggle = 0;
                     }
                     else if (LP_2.Text == null || _PriceTmp.time == LP_2.Text)
                     {
-                        if (QidPreformat == 0)
+                        if (headToggle == 0)
                         {
                             k = 0;
                             _Grid_Tmp.Add(new Label { Text = "Promotion ", HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 12, Style = (Style)Application.Current.Resources["Style_Label_Head"], Margin = new Thickness(10, 0, 0, 0) }, 0, 0);
@@ -667,7 +667,7 @@ public partial class GCMoveTeetimePage : ContentPage
                             _Grid_Tmp.Add(new Label { Text = Function.NumberFormat(_PriceTmp.price.ToString()), TextColor = _PriceTmp.golfer_name == "Package" ? Color.FromHex("#ff0000") : Color.FromHex("#000000"), FontSize = 12, HorizontalOptions = LayoutOptions.EndAndExpand, Margin = new Thickness(10, 0, 0, 0) }, 1, 0);
                             Grid_Price_2.Add(_Grid_Tmp, 1, k);
                         }
-                        QidPreformat = 1;
+                        headToggle = 1;
                     }
                 }
 
