@@ -332,17 +332,17 @@ public partial class GCBookingPage : ContentPage
                             // headToggle flips between blocks so that showHead is true only on
                             // the first row of each new block; e.g. the first time gives
                             // headToggle == 1, draws the head and then sets headToggle = 0.
-                            i = AddPriceRow(Grid_Price_0, LR_0, info, 0, i, headToggle == 1, "Night Golf ", true);
+                            i = AddPriceRow(Grid_Price_0, LR_0, info, 0, i, headToggle == 1, "Night Golf ");
                             headToggle = 0;
                         }
                         else if (LR_1.Text == null || info.time == LR_1.Text)
                         {
-                            i = AddPriceRow(Grid_Price_1, LR_1, info, 0, i, headToggle == 0, "Night Golf ", true);
+                            i = AddPriceRow(Grid_Price_1, LR_1, info, 0, i, headToggle == 0, "Night Golf ");
                             headToggle = 1;
                         }
                         else if (LR_2.Text == null || info.time == LR_2.Text)
                         {
-                            i = AddPriceRow(Grid_Price_2, LR_2, info, 0, i, headToggle == 1, "Night Golf ", true);
+                            i = AddPriceRow(Grid_Price_2, LR_2, info, 0, i, headToggle == 1, "Night Golf ");
                             headToggle = 0;
                         }
                     }
@@ -365,17 +365,17 @@ public partial class GCBookingPage : ContentPage
                 {
                     if (LP_0.Text == null || info.time == LP_0.Text)
                     {
-                        j = AddPriceRow(Grid_Price_0, LP_0, info, 1, j, headToggle == 0, "Promotion ", false);
+                        j = AddPriceRow(Grid_Price_0, LP_0, info, 1, j, headToggle == 0, "Promotion ");
                         headToggle = 1;
                     }
                     else if (LP_1.Text == null || info.time == LP_1.Text)
                     {
-                        j = AddPriceRow(Grid_Price_1, LP_1, info, 1, j, headToggle == 1, "Promotion ", false);
+                        j = AddPriceRow(Grid_Price_1, LP_1, info, 1, j, headToggle == 1, "Promotion ");
                         headToggle = 0;
                     }
                     else if (LP_2.Text == null || info.time == LP_2.Text)
                     {
-                        j = AddPriceRow(Grid_Price_2, LP_2, info, 1, j, headToggle == 0, "Promotion ", false);
+                        j = AddPriceRow(Grid_Price_2, LP_2, info, 1, j, headToggle == 0, "Promotion ");
                         headToggle = 1;
                     }
                 }
@@ -386,22 +386,20 @@ public partial class GCBookingPage : ContentPage
         }
     }
 
-    private short AddPriceRow(Grid Grid_Price, Label Label_Time, ws_info_price info, int column, short row, bool showHead, string headText, bool headTimeWithRow)
+    private short AddPriceRow(Grid Grid_Price, Label Label_Time, ws_info_price info, int column, short row, bool showHead, string headText)
     {
-        Grid StackLayout_Head = new Grid();
-        StackLayout_Head.RowDefinitions.Add(new RowDefinition { });
-        StackLayout_Head.RowDefinitions.Add(new RowDefinition { });
-        StackLayout_Head.ColumnDefinitions.Add(new ColumnDefinition { });
-        StackLayout_Head.ColumnDefinitions.Add(new ColumnDefinition { });
-
-        var StackLayout_Details = StackLayout_Head;
+        Grid Grid_Details = new Grid();
+        Grid_Details.RowDefinitions.Add(new RowDefinition { });
+        Grid_Details.RowDefinitions.Add(new RowDefinition { });
+        Grid_Details.ColumnDefinitions.Add(new ColumnDefinition { });
+        Grid_Details.ColumnDefinitions.Add(new ColumnDefinition { });
 
         if (showHead)
         {
             // A new head restarts the counter: head at row 0, the "Green fee (Only)" caption at
             // row 1, and the first price at row 2.
             row = 0;
-            StackLayout_Details.Add(new Label()
+            Grid_Details.Add(new Label()
             {
                 Text = headText,
                 HorizontalOptions = LayoutOptions.StartAndExpand,
@@ -409,14 +407,14 @@ public partial class GCBookingPage : ContentPage
                 Style = (Style)Application.Current.Resources["Style_Label_Head"],
                 Margin = new Thickness(10, 0, 0, 0)
             }, 0, 0);
-            StackLayout_Details.Add(new Label()
+            Grid_Details.Add(new Label()
             {
                 Text = info.time,
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 FontSize = 12,
                 Style = (Style)Application.Current.Resources["Style_Label_Head"]
             }, 1, 0);
-            Grid_Price.Add(StackLayout_Details, column, row);
+            Grid_Price.Add(Grid_Details, column, row);
             Label_Time.Text = info.time;
             row++;
             Grid_Price.Add(new Label()
@@ -430,7 +428,7 @@ public partial class GCBookingPage : ContentPage
         // Each price goes one row below the last, so the returned value must be passed back in as
         // row for the next call in the same block.
         row++;
-        StackLayout_Details = new Grid();
+        Grid_Details = new Grid();
         // Rows whose price formats as "0.0" are skipped, but row has already moved on, leaving a
         // blank row.
         if (info.price.ToString() != "0.0")
@@ -459,7 +457,7 @@ public partial class GCBookingPage : ContentPage
                 row++;
             }
 
-            StackLayout_Details.Add(new Label()
+            Grid_Details.Add(new Label()
             {
                 Text = info.golfer_name,
                 FontSize = 12,
@@ -468,7 +466,7 @@ public partial class GCBookingPage : ContentPage
                 Margin = new Thickness(10, 0, 0, 0)
             }, 0, 0);
 
-            StackLayout_Details.Add(new Label()
+            Grid_Details.Add(new Label()
             {
                 Text = Function.NumberFormat(info.price.ToString()),
                 FontSize = 12,
@@ -476,7 +474,7 @@ public partial class GCBookingPage : ContentPage
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 Margin = new Thickness(10, 0, 0, 0)
             }, 1, 0);
-            Grid_Price.Add(StackLayout_Details, column, row);
+            Grid_Price.Add(Grid_Details, column, row);
         }
         return row;
     }
