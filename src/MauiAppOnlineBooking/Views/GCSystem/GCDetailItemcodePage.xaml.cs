@@ -26,7 +26,7 @@ public partial class GCDetailItemcodePage : ContentPage
         // result, from a failed request or any exception, is handled by both setters below.
         Dispatcher.Dispatch(async () =>
         {
-            List<Master.Api.ws_book_detail>? WS = await WSBookTimeGetVoucher(Master.Functions.Function.GetGolfCourseCodeCurrent(), Master.Functions.Function.GetVoucher(),Master.Functions.Function.GetQidTeetime());
+            List<Master.Api.ws_book_detail>? WS = await WSBookDetailItemcode(Master.Functions.Function.GetGolfCourseCodeCurrent(), Master.Functions.Function.GetVoucher(),Master.Functions.Function.GetQidTeetime());
             SetBookingInfoList(WS);
             SetStatusCancel(WS);
         });
@@ -50,7 +50,7 @@ public partial class GCDetailItemcodePage : ContentPage
             await DisplayAlert("Message", await WSBookCancel(Master.Functions.Function.GetGolfCourseCodeCurrent(), Master.Functions.Function.GetMSIndividualQid(), Master.Functions.Function.GetVoucher(), Master.Functions.Function.GetQidTeetime()), "OK");
             // Only the move/cancel state is reloaded after cancelling. The teetime frames and the
             // labels set in the constructor keep their earlier values.
-            SetStatusCancel(await WSBookTimeGetVoucher(Master.Functions.Function.GetGolfCourseCodeCurrent(), Master.Functions.Function.GetVoucher(), Master.Functions.Function.GetQidTeetime()));
+            SetStatusCancel(await WSBookDetailItemcode(Master.Functions.Function.GetGolfCourseCodeCurrent(), Master.Functions.Function.GetVoucher(), Master.Functions.Function.GetQidTeetime()));
         }
 
     }
@@ -59,7 +59,7 @@ public partial class GCDetailItemcodePage : ContentPage
     /// Returns null when the status is not a success, when the body deserializes to null, or when
     /// anything throws. Callers treat null as having no booking detail.
     /// </summary>
-    async Task<List<Master.Api.ws_book_detail>?> WSBookTimeGetVoucher(string cbcode, string voucher , string itemcode)
+    async Task<List<Master.Api.ws_book_detail>?> WSBookDetailItemcode(string cbcode, string voucher , string itemcode)
     {
         try
         {
