@@ -896,8 +896,7 @@ namespace Master.Functions
         {
             try
             {
-                qid = qid.Substring(12, 2) + "/" + qid.Substring(10, 2) + "/" + qid.Substring(6, 4);
-                return qid;
+                return qid.Substring(12, 2) + "/" + qid.Substring(10, 2) + "/" + qid.Substring(6, 4);
             }
             catch
             {
@@ -913,8 +912,7 @@ namespace Master.Functions
         {
             try
             {
-                qid = qid.Substring(14, 2) + ":" + qid.Substring(16, 2);
-                return qid;
+                return qid.Substring(14, 2) + ":" + qid.Substring(16, 2);
             }
             catch
             {
@@ -929,8 +927,7 @@ namespace Master.Functions
         {
             try
             {
-                qid = qid.Substring(5, 1);
-                return qid;
+                return qid.Substring(5, 1);
             }
             catch
             {
@@ -1019,8 +1016,7 @@ namespace Master.Functions
         /// </summary>
         public static DateTime DatetimeToDatetime(string datetime)
         {
-            DateTime val = DateTime.ParseExact(datetime, "dd/MM/yyyy HH:mm", new CultureInfo("en-US"));
-            return val;
+            return DateTime.ParseExact(datetime, "dd/MM/yyyy HH:mm", new CultureInfo("en-US"));
         }
 
         /// <summary>
@@ -1030,8 +1026,7 @@ namespace Master.Functions
         {
             try
             {
-                DateTime val = DateTime.ParseExact(date, "dd/MM/yyyy", new CultureInfo("en-US"));
-                return val;
+                return DateTime.ParseExact(date, "dd/MM/yyyy", new CultureInfo("en-US"));
             }
             catch { }
             return DateTime.MinValue;
@@ -1186,7 +1181,7 @@ namespace Master.Functions
                 _Response = _Client.GetAsync(_URL).Result;
                 if (_Response.IsSuccessStatusCode)
                 {
-                    var result = await _Response.Content.ReadAsStringAsync();
+                    await _Response.Content.ReadAsStringAsync();
                 }
             }
             catch

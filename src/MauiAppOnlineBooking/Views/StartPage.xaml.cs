@@ -208,8 +208,7 @@ public partial class StartPage : ContentPage
             _URL = string.Format("{0}CheckVersion?device={1}", Master.Functions.Function.GetApiFix(), device);
 
             _Response = _Client.GetAsync(_URL).Result;
-            var rt = JsonConvert.DeserializeObject<Master.Api.ms_rt>(Master.Functions.Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
-            return rt;
+            return JsonConvert.DeserializeObject<Master.Api.ms_rt>(Master.Functions.Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
         }
         catch
         {

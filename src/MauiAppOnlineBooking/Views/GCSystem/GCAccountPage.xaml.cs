@@ -78,9 +78,7 @@ public partial class GCAccountPage : ContentPage
             _Response = await _Client.GetAsync(_URL);
             if (_Response.IsSuccessStatusCode)
             {
-                string raw = await _Response.Content.ReadAsStringAsync();
-                string GetData = (Function.ClearJsonString(raw));
-                rt_register_get _Value = JsonConvert.DeserializeObject<rt_register_get>(GetData);
+                rt_register_get _Value = JsonConvert.DeserializeObject<rt_register_get>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
 
                 // A null result or an empty pin_password leaves the labels and stored name as they
                 // were.

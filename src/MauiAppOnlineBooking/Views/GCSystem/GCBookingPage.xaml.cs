@@ -88,7 +88,6 @@ public partial class GCBookingPage : ContentPage
     {
         var row = (Frame)sender;
         var value = row.ClassId;
-        var style = row.StyleId;
 
         try
         {
@@ -279,8 +278,7 @@ public partial class GCBookingPage : ContentPage
             , Function.GetApi(), cbcode, Function.DateToStr(date));
 
             _Response = _Client.GetAsync($"{_URL}").Result;
-            var objData = JsonConvert.DeserializeObject<List<ws_info_price>>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
-            return objData;
+            return JsonConvert.DeserializeObject<List<ws_info_price>>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
         }
         catch
         {

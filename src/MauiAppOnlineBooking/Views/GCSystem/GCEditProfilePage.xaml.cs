@@ -108,8 +108,8 @@ public partial class GCEditProfilePage : ContentPage
             // The reply is deserialized without checking the status code; a body that does not
             // parse, or parses to null, makes p.error throw, and the catch then shows "Fail" and
             // closes the popup.
-            _Response = _Client.PostAsync(_URL, content).Result; ms_rt p;
-            p = JsonConvert.DeserializeObject<ms_rt>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
+            _Response = _Client.PostAsync(_URL, content).Result;
+            ms_rt p = JsonConvert.DeserializeObject<ms_rt>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
 
             if (string.IsNullOrEmpty(p.error))
             {
@@ -138,8 +138,8 @@ public partial class GCEditProfilePage : ContentPage
             _Response = await _Client.GetAsync(_URL);
             if (_Response.IsSuccessStatusCode)
             {
-                string response = Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()); rt_register_get rtget = new rt_register_get();
-                rtget = JsonConvert.DeserializeObject<rt_register_get>(response);
+                string response = Function.ClearJsonString(await _Response.Content.ReadAsStringAsync());
+                rt_register_get rtget = JsonConvert.DeserializeObject<rt_register_get>(response);
                 // A null result or an empty pin_password leaves every field blank, so the user has
                 // to type the whole profile in again.
                 if (rtget == null || rtget.pin_password == "") { return; }

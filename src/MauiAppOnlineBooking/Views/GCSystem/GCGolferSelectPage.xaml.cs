@@ -207,13 +207,10 @@ public partial class GCGolferSelectPage : ContentPage
 
             // .Result blocks the calling thread on the request; any failure returns null.
             _Response = _Client.GetAsync($"{_URL}").Result;
-            List<ws_price_time> _ListGetMinMaxDateTime =
-            JsonConvert.DeserializeObject<List<ws_price_time>>
-            (Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
-
             // One row a golfer type; golfer_min and golfer_max are the tee time's, read from the
             // first row.
-            return _ListGetMinMaxDateTime;
+            return JsonConvert.DeserializeObject<List<ws_price_time>>
+            (Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
         }
         catch
         {

@@ -118,10 +118,6 @@ public partial class GCMoveTeetimePage : ContentPage
         }
         else
         {
-            foreach (string tArr in _AlTeetime)
-            {
-                string _qid_teetime = tArr;
-            }
             await Task.Delay(1000);
             SetSelectTeetime();
             StackLayout_Emtry_Teetime.IsVisible = false;
@@ -135,7 +131,6 @@ public partial class GCMoveTeetimePage : ContentPage
     {
         var _Frame = (Frame)sender;
         string QidTeetime = _Frame.ClassId;
-        string StatusTeetime = _Frame.StyleId;
 
         try
         {

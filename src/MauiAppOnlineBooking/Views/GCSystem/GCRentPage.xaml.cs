@@ -182,10 +182,6 @@ public partial class GCRentPage : ContentPage
 
     void SelectedIndexChanged_RentCout(System.Object sender, System.EventArgs e)
     {
-        Picker Picker_Sender = (Picker)sender;
-
-        String _PickerName = Picker_Sender.ClassId;
-
         // The total is rebuilt from every visible row rather than changed step by step, so it
         // cannot drift.
         _Summary_Price = 0;

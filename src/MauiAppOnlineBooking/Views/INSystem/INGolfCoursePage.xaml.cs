@@ -207,8 +207,7 @@ public partial class INGolfCoursePage : ContentPage
     {
         try
         {
-            var classId = ClassId;
-            string[] classId_split = classId.Split('_');
+            string[] classId_split = ClassId.Split('_');
 
             // This await makes the method return to GetGolfCourse before it calls MSGolfCourseSet.
             await Task.Delay(1);

@@ -255,8 +255,7 @@ public partial class INLoginOTPPage : ContentPage
 
             if (_Response.IsSuccessStatusCode)
             {
-                var data2 = JsonConvert.DeserializeObject<rt_register_get>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
-                return data2;
+                return JsonConvert.DeserializeObject<rt_register_get>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
             }
             else
             {

@@ -28,9 +28,7 @@ public partial class INPrivacyPolicyPage : ContentPage
         {
             _URL = string.Format("{0}MSGetPolicy", Function.GetApiFix());
             _Response = await _Client.GetAsync(_URL);
-            string raw = await _Response.Content.ReadAsStringAsync();
-            string GetData = ClearJsonStringTermsOfUser(raw);
-            return GetData;
+            return ClearJsonStringTermsOfUser(await _Response.Content.ReadAsStringAsync());
         }
         catch
         {
