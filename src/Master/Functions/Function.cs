@@ -241,7 +241,7 @@ namespace Master.Functions
 
         public static string GetGolfCourseType(string site)
         {
-            return Preferences.Get(string.Format("{0}_golf_course_type", site), "").ToString();
+            return Preferences.Get(string.Format("{0}_golf_course_type", site), "");
         }
 
         public static void SetGolfCourseCurrent(string value)
@@ -1088,7 +1088,7 @@ namespace Master.Functions
         /// </summary>
         public static string ConverntToTimeCourse(string item)
         {
-            return item.ToString().Substring(14, 2) + ":" + item.ToString().Substring(16, 2) + "(" + item.ToString().Substring(5, 1) + ")";
+            return item.Substring(14, 2) + ":" + item.Substring(16, 2) + "(" + item.Substring(5, 1) + ")";
         }
         /// <summary>
         /// Joins the second and third '_' parts: "x_0730_A" gives "0730A". Fewer than three parts
@@ -1232,7 +1232,7 @@ namespace Master.Functions
         /// </summary>
         public static string StringFormatZeroNumber(string number)
         {
-            if (number.ToString().Length == 1)
+            if (number.Length == 1)
                 return "0" + number;
             return number;
         }

@@ -205,7 +205,7 @@ public partial class GCBookingPage : ContentPage
             _URL = string.Format("{0}WSDayType?date={1}"
             , Function.GetApi(), Function.DateToStr(date));
 
-            _Response = _Client.GetAsync($"{_URL}").Result;
+            _Response = _Client.GetAsync(_URL).Result;
             ws_day_type day_type =
             JsonConvert.DeserializeObject<ws_day_type>
             (Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
@@ -227,7 +227,7 @@ public partial class GCBookingPage : ContentPage
             _URL = string.Format("{0}IndividualMaximumBook"
             , Function.GetApi());
 
-            _Response = _Client.GetAsync($"{_URL}").Result;
+            _Response = _Client.GetAsync(_URL).Result;
             return short.Parse(await _Response.Content.ReadAsStringAsync());
         }
         catch
@@ -245,7 +245,7 @@ public partial class GCBookingPage : ContentPage
             _URL = string.Format("{0}MSGolferPrice?date={1}&time={2}&golfer_id={3}"
             , Function.GetApi(), date, time, golfer_id);
 
-            _Response = _Client.GetAsync($"{_URL}").Result;
+            _Response = _Client.GetAsync(_URL).Result;
             return JsonConvert.DeserializeObject<ms_golfer_price>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
         }
         catch
@@ -261,7 +261,7 @@ public partial class GCBookingPage : ContentPage
             _URL = string.Format("{0}WSInfoPricePromotion?cbcode={1}&date={2}"
             , Function.GetApi(), cbcode, Function.DateToStr(date));
 
-            _Response = _Client.GetAsync($"{_URL}").Result;
+            _Response = _Client.GetAsync(_URL).Result;
             return JsonConvert.DeserializeObject<List<ws_info_price>>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
         }
         catch
@@ -277,7 +277,7 @@ public partial class GCBookingPage : ContentPage
             _URL = string.Format("{0}WSInfoPriceRegular?cbcode={1}&date={2}"
             , Function.GetApi(), cbcode, Function.DateToStr(date));
 
-            _Response = _Client.GetAsync($"{_URL}").Result;
+            _Response = _Client.GetAsync(_URL).Result;
             return JsonConvert.DeserializeObject<List<ws_info_price>>(Function.ClearJsonString(await _Response.Content.ReadAsStringAsync()));
         }
         catch
@@ -293,7 +293,7 @@ public partial class GCBookingPage : ContentPage
             _URL = string.Format("{0}GetPromotionMsg?cbcode={1}"
             , Function.GetApi(), cbcode);
 
-            _Response = _Client.GetAsync($"{_URL}").Result;
+            _Response = _Client.GetAsync(_URL).Result;
             return Function.ClearJsonString(await _Response.Content.ReadAsStringAsync());
         }
         catch

@@ -206,7 +206,7 @@ public partial class GCGolferSelectPage : ContentPage
             , Function.GetApi(), cbcode, Function.DateToStr(date), time);
 
             // .Result blocks the calling thread on the request; any failure returns null.
-            _Response = _Client.GetAsync($"{_URL}").Result;
+            _Response = _Client.GetAsync(_URL).Result;
             // One row a golfer type; golfer_min and golfer_max are the tee time's, read from the
             // first row.
             return JsonConvert.DeserializeObject<List<ws_price_time>>
@@ -225,7 +225,7 @@ public partial class GCGolferSelectPage : ContentPage
             _URL = string.Format("{0}WSMemberVerify?cbcode={1}&date={2}&member_id={3}"
             , Function.GetApi(), cbcode, date, member_id);
 
-            _Response = await _Client.GetAsync($"{_URL}");
+            _Response = await _Client.GetAsync(_URL);
             string clear_str = await _Response.Content.ReadAsStringAsync();
 
             clear_str = Function.ClearJsonString(clear_str);

@@ -88,7 +88,7 @@ public partial class GCRemoveAccount : ContentPage
             GetOTP(Function.GetEmail(), _Functions.GetIPForField().Result);
             // The stored countdown starts one below the configured resend interval, so the saved
             // value reflects one second already gone.
-            Function.SetSecondsCurrentGetOTP((short)(Function.GetSecondsGetOTP() - 1));
+            Function.SetSecondsCurrentGetOTP(Function.GetSecondsGetOTP() - 1);
             // The countdown runs without awaiting the OTP request, so the timer starts even when
             // the request fails.
             CountSecondsGetOTP();

@@ -115,7 +115,7 @@ public partial class INLoginOTPPage : ContentPage
             GetOTP(Function.GetEmail(), _Functions.GetIPForField().Result);
             // Stores one second less than the full wait, so elsewhere a resend wait can be seen as
             // still running; a correct code sets it to 0.
-            Function.SetSecondsCurrentGetOTP(Convert.ToInt16(Function.GetSecondsGetOTP() - 1));
+            Function.SetSecondsCurrentGetOTP(Function.GetSecondsGetOTP() - 1);
             CountSecondsGetOTP();
         }
         else
