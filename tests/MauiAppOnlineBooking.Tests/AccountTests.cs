@@ -4,7 +4,7 @@ using Xunit;
 
 namespace MauiAppOnlineBooking.Tests;
 
-// Jobs 5, 10 and 11: the Home tab, the Account tab (profile, edit, contact, log out), removing the account.
+// The Home tab, the Account tab (profile, edit, contact, log out), removing the account.
 public class AccountTests
 {
     const string Email = "golfer@golf.example";

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace MauiAppOnlineBooking.Tests;
 
-// Job 6: book and pay (GCBookingPage, GCGolferSelectPage, GCRentPage, GCBookingInfo, GCPayment), then the faults it rests on.
+// Book and pay (GCBookingPage, GCGolferSelectPage, GCRentPage, GCBookingInfo, GCPayment), then the faults it rests on.
 public class BookingTests
 {
     const string Email = "golfer@golf.example";

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace MauiAppOnlineBooking.Tests;
 
-// Jobs 1 to 4: start, log in by e-mail and code, the privacy policy, a new profile through the course
+// Start, log in by e-mail and code, the privacy policy, a new profile through the course
 // list; then the checks and branches they rest on.
 public class LoginTests
 {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MauiAppOnlineBooking.Tests;
 
-// Jobs 7 to 9: the history and a booking's detail, cancel, move; then the refusals and history branches they rest on.
+// The history and a booking's detail, cancel, move; then the refusals and history branches they rest on.
 public class ManageTests
 {
     const string Email = "golfer@golf.example";
