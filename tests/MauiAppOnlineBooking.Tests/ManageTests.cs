@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Text;
+using BookingServer;
 using Master.Api;
 using Microsoft.Maui.Controls;
 using Newtonsoft.Json;
@@ -48,7 +49,7 @@ public class ManageTests
         s.Phone.Tap("Move");
         Assert.Equal("GCMoveTeetimePage", s.PageName);
         var picker = s.Phone.Find<DatePicker>("DatePicker_teetime");
-        Assert.Equal((DateTime.Today, Tee.Date.AddDays(30)), (picker.MinimumDate, picker.MaximumDate));
+        Assert.Equal((DateTime.Today, Tee.Date.AddDays(Seed.MoveDays)), (picker.MinimumDate, picker.MaximumDate));
         s.Responsive("WSDayType", () => s.Phone.Date("DatePicker_teetime", Day(Tee.AddDays(2))));
         s.Phone.Tap("07:02");
         s.Phone.Tap("Continue");
@@ -74,7 +75,7 @@ public class ManageTests
         Assert.Equal(Day(Tee), s.Phone.Find<Label>("Label_Date").Text);
         Assert.Contains("06:46(A)", texts);
         Assert.Equal(["Visitor", price, "Total " + price], texts.SkipWhile(t => t != "1 Golfers").Skip(1).Take(3));
-        Assert.Contains($"from {Day(DateTime.Today)} to {Day(Tee.AddDays(30))}", s.Phone.Screen());
+        Assert.Contains($"from {Day(DateTime.Today)} to {Day(Tee.AddDays(Seed.MoveDays))}", s.Phone.Screen());
         Assert.True(s.Phone.Find<Button>("Button_Move").IsEnabled);
         Assert.Empty(s.Phone.Errors);
     }
